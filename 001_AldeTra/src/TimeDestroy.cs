@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Removes its object "time" seconds after it starts.
+/// </summary>
+public class TimeDestroy : MonoBehaviour
+{
+    public float time;
+
+    void Start()
+    {
+        Destroy(gameObject, time);
+    }
+
+    void Update()
+    {
+
+    }
+}

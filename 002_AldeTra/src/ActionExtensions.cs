@@ -1,0 +1,60 @@
+using System;
+using System.Timers;
+
+namespace AldeTra
+{
+    public static class ActionExtensions
+    {
+        public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 args1, T2 args2)
+        {
+            if (action != null) action(args1, args2);
+        }
+
+        public static void SafeInvoke<T1, T2, T3>(this Action<T1, T2, T3> action, T1 args1, T2 args2, T3 args3)
+        {
+            if (action != null) action(args1, args2, args3);
+        }
+
+        public static void SafeInvoke<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> action, T1 args1, T2 args2, T3 args3, T4 args4)
+        {
+            if (action != null) action(args1, args2, args3, args4);
+        }
+
+        public static void SafeInvoke<T>(this Action<T> action, T args)
+        {
+            if (action != null) action(args);
+        }
+
+        public static void SafeInvoke(this Action action)
+        {
+            if (action != null) action();
+        }
+
+        /// <summary>
+        /// Wait for <code>delay</code> ms to call the action
+        /// </summary>
+        public static void InvokeLater(this Action action, int delay)
+        {
+            Timer timer = new Timer(delay);
+            timer.Elapsed += delegate (System.Object j, ElapsedEventArgs k) {
+                action();
+                timer.Dispose();
+            };
+            timer.Enabled = true;
+        }
+
+        /// <summary>
+        /// Wait for <code>delay</code> ms to call the action with arguments <code>args</code> 
+        /// </summary>
+        public static void InvokeLater<T>(this Action<T> action, int delay, T args)
+        {
+            Timer timer = new Timer(delay);
+            timer.Elapsed += delegate (System.Object j, ElapsedEventArgs k) {
+                action(args);
+                timer.Dispose();
+            };
+            timer.Enabled = true;
+        }
+
+    }
+}
