@@ -1,4 +1,4 @@
-using AldeTra.Core;
+using static AldeTra.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

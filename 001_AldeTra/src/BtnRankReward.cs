@@ -1,4 +1,4 @@
-using AldeTra.Core;
+using static AldeTra.Core;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -1,11 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Lean;
-using ProtoBuf;
 using TMPro;
-using BestHTTP.SocketIO;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using AldeTra;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using AldeTra;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Holds the progression formulas worked out from the server-supplied values on

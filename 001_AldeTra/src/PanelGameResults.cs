@@ -7,7 +7,6 @@ using System;
 using AldeTra;
 using TMPro;
 using UnityEngine.UI;
-using DanielLochner.Assets.SimpleScrollSnap;
 
 /// <summary>
 /// Lists match placings, then shows and applies the player's experience, trophy and key rewards.

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using DanielLochner.Assets.SimpleScrollSnap;
 using TMPro;
-using Kino;
 using AldeTra;
 
 /// <summary>

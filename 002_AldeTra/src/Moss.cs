@@ -134,6 +134,8 @@ namespace AldeTra
 
             // kill previous connection
             if (_webSocket != null){
+                ShutdownEvents();
+                StopHeartbeat();
                 _webSocket.Close();
                 _webSocket = null;
             }
@@ -773,7 +775,7 @@ namespace AldeTra
         {
             PrintToConsole("Stopping heartbeat.");
             heartBeating = false;
-            heartbeatTimer.Dispose();
+            heartbeatTimer?.Dispose();
             ClearHeartbeatSkips();
         }
 
@@ -825,6 +827,7 @@ namespace AldeTra
         {
             IsConnected = true;
             openEvent.SafeInvoke();
+            StartHeartbeat();
 
             Call(MossCommand.TOKEN);
             ValidateVersion();
@@ -851,6 +854,7 @@ namespace AldeTra
         {
             PrintToConsole("<color=yellow>[WARNING]</color> WebSocket Closed!");
             closeEvent.SafeInvoke();
+            StopHeartbeat();
 
             IsConnected = false;
             IsLoggedIn = false;
@@ -864,6 +868,7 @@ namespace AldeTra
         {
             string errorMsg = ex != null ? ex.Message : "";
             PrintToConsole("<color=red>[ERROR]</color> WebSocketError! " + errorMsg);
+            StopHeartbeat();
 
             ShutdownEvents();
 

@@ -1,4 +1,3 @@
-using Kakera;
 
 namespace AldeTra
 {
@@ -71,8 +70,9 @@ namespace AldeTra
 
         public void GetUsers()
         {
-            // Uses the room from Core.main.moss rather than the _moss given to this helper.
-            _moss.GetUsers(Core.main.moss.GetMySelf.room);
+            // Uses the room from Core.main.moss rather than the _moss given to this helper; asks for
+            // every user of the room (no limit, first page, any availability, no search).
+            _moss.GetUsers(Core.main.moss.GetMySelf.room, 0, 0, -1, null);
         }
 
         public void PlayerDie()

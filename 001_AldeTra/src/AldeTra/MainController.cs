@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Kakera;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;

@@ -222,6 +222,7 @@ namespace AldeTra
 
         public void ConnectGuest()
         {
+            Login("", "", "", "", "", "", new UserLoginVO { method = UserLoginVO.GUEST });
         }
 
         public void ConnectRegister(string username, string password, string email, int id_country, bool isPassHashed = false)

@@ -1,0 +1,10 @@
+/// <summary>
+/// What unlocks a profile icon.
+/// </summary>
+public enum TipoReqIcon
+{
+    Animal,
+    Nivel,
+    Trofeus,
+    Rank
+}
