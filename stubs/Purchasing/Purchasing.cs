@@ -103,7 +103,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new Store { listener = listener, products = builder.products };
-            EngineHost.Post(() => listener.OnInitialized(store, store));
+            listener.OnInitialized(store, store);
         }
     }
 }
