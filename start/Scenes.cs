@@ -20,11 +20,12 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The first scene: Core with MainController, and the loading and internetBad objects.
+    /// The first scene: Core with MainController, and the loading and internetBad objects (the
+    /// loading hidden until a request shows it).
     /// </summary>
     public static Core CoreSetup()
     {
-        return Create<Core>();
+        return Create<Core>(c => c.loading.SetActive(false));
     }
 
     /// <summary>

@@ -841,7 +841,7 @@ namespace AldeTra
 
             if (messages.Length != 0)
             {
-                for (int i = 0; i < messages.Length; i++)
+                for (int i = 0; i < messages.Length - 1; i++)
                     _OnMessage(messages[i]);
 
                 // Store last position, the message following the last '|' is incomplete

@@ -16,11 +16,14 @@ public sealed class Game : IDisposable
     public readonly Server server;
     public TestLoginUI login;
 
-    public Game()
+    /// <summary>
+    /// A fresh engine; with running, a second boot against that server instead of a new one.
+    /// </summary>
+    public Game(Server running = null)
     {
         EngineHost.Reset();
-        server = new Server();
-        int port = server.Start(0);
+        server = running ?? new Server();
+        int port = running != null ? running.Port : server.Start(0);
         JObject settings = JObject.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "StreamingAssets", "settings.json")));
         settings["Sockets"]["Port_Local"] = port;
         PlayerPrefs.SetString("Settings", settings.ToString());
