@@ -1,25 +1,167 @@
-// The host's part of the engine: the Menu scene built in code (the scene itself is not written).
+// The host's part of the engine: the Menu scene built in code (the scene itself is not written),
+// with the prefabs its screens instantiate kept out of the live scene.
+using System;
 using AldeTra;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     /// <summary>
-    /// The menu's hub: UIManager and Manager, the account panel and the free chest's button.
+    /// The menu's hub: UIManager and Manager, the account panel, the lobby's buttons, the shop and
+    /// the screens UIManager opens, and the art asset and icon list.
     /// </summary>
     public static UIManager Menu()
     {
+        GenericPlayer p = Core.main.player;
+        Models(p);
         Create<Manager>();
+        Create<FacebookLogin>();
         PanelConta conta = Create<PanelConta>();
-        BtnItemShop bau_video = Create<BtnItemShop>(b => { b.nome = "daily0"; b.daily = true; b.item.items.Add(new ItemLoot(1, Item.Bau, 0)); });
+        GameObject btnAnimal = Prefab<Btn_Animal>(b => b.cor_barra = Color.yellow);
+
+        Panel_Animal animal = Create<Panel_Animal>(a =>
+        {
+            a.panel_desc.AddComponent<Animator>();
+            a.glow.AddComponent<Animator>();
+            Lerp(a.txt_vida); Lerp(a.txt_attack); Lerp(a.txt_special);
+            a.btns = Blanks(5);
+            // Upgrade(i) marks btns_upgrade[i], the level up (3) too.
+            a.btns_upgrade = new[] { Child(a, "vida").AddComponent<Image>(), Child(a, "attack").AddComponent<Image>(), Child(a, "special").AddComponent<Image>(), a.btn_levelUp };
+            a.prefab_skin_btn = Prefab<SkinBtn>();
+            a.panel_skins.SetActive(false);
+        });
+        Panel_Animals animals = Create<Panel_Animals>(a => a.prefab_btn = btnAnimal);
+        Panel_Profile profile = Create<Panel_Profile>(a => { a.prefab_animal = btnAnimal; a.prefab_icon = Prefab<Btn_PlayerIcon>(); a.chooseIcon.SetActive(false); });
+        Panel_Leaderboards boards = Create<Panel_Leaderboards>(l =>
+        {
+            l.prefab_rank = Prefab<JogadorRank>();
+            l.self_player = Create<JogadorRank>(null, l.transform);
+            l.cor_btn = new[] { Color.yellow, Color.grey, Color.white };
+        });
+        PanelRankRewards road = Create<PanelRankRewards>(r => { r.prefab_reward = Prefab<BtnRankReward>(); r.prefab_nivel = Prefab<LevelRank>(); r.btns = Blanks(2); });
+        Panel_Settings settings = Create<Panel_Settings>(a => a.panel_facebookOther.SetActive(false));
+        Panel_Loot loot = Create<Panel_Loot>(l =>
+        {
+            // The chest's holder is shown and hidden around it.
+            l.anim_chest.transform.SetParent(Child(l, "chest").transform, false);
+            l.new_animal.AddComponent<Animator>();
+            Lerp(l.txt_own_currency); Lerp(l.txt_xp_animal);
+            l.chests = new Texture[4];
+            l.prefab_LootResumo = Prefab<LootResult>();
+        });
+        loot.gameObject.SetActive(false);
+
+        // The lobby: the rank button, the two key chests and the next rank reward.
+        GameObject brawl = new GameObject("Panel_Brawl");
+        Create<BtnRankMenu>(null, brawl.transform);
+        Create<BtnBauChaves>(b => Keys(b, false), brawl.transform);
+        Create<BtnBauChaves>(b => Keys(b, true), brawl.transform);
+        Create<BtnNextRewardRank>(b => b.panelRewards = road, brawl.transform);
+
+        // The shop: a button per coin and gem item (key chests are bought in the lobby, real-money
+        // items need the store's prices: issue 5), one per daily, and the confirm panel's button.
+        GameObject shop = new GameObject("Panel_Shop");
+        foreach (ShopItem i in p.shopItems)
+            if (i.tipo_custo != "Chaves" && i.tipo_custo != "Dinheiro")
+                ShopButton(i.nome, false, shop.transform);
+        BtnItemShop[] dailies = p.itemDailies.ConvertAll(d => ShopButton(d.item.nome, true, shop.transform)).ToArray();
+        GameObject confirm = new GameObject("Panel_ConfirmPurchase");
+        Create<BtnItemShop>(null, confirm.transform);
+        confirm.SetActive(false);
+
+        PanelTabs tabs = Create<PanelTabs>(t =>
+        {
+            t.size_selec = 200;
+            t.size_normal = 150;
+            t.btns = new Button[5];
+            for (int i = 0; i < t.btns.Length; i++)
+            {
+                GameObject b = Child(t, "tab" + i);
+                b.AddComponent<Image>();
+                b.AddComponent<Animator>();
+                t.btns[i] = b.AddComponent<Button>();
+            }
+        });
+
         return Create<UIManager>(ui =>
         {
             ui.panelConta = conta;
-            ui.bau_video = bau_video;
-            ui.dailies_shop = new[] { bau_video };
+            ui.Panel_Conta = conta.gameObject;
+            ui.Panel_Animal = animal.gameObject;
+            ui.Panel_Animals = animals.gameObject;
+            ui.Panel_Profile = profile.gameObject;
+            ui.Panel_Leaderboards = boards.gameObject;
+            ui.Panel_RankProgress = road.gameObject;
+            ui.Panel_Settings = settings.gameObject;
+            ui.Panel_Loot = loot.gameObject;
+            ui.Panel_Brawl = brawl;
+            ui.Panel_Shop = shop;
+            ui.Panel_ConfirmPurchase = confirm;
+            ui.Panel_Tabs = tabs.gameObject;
+            ui.PanelNewVersion.SetActive(false);
+            ui.bau_video = Array.Find(dailies, d => d.nome == "daily0");
+            ui.dailies_shop = dailies;
+            ui.prefab_notification = Prefab<NotificationUITxt>();
+            // The badge's holder is shown and hidden around the count.
+            ui.notification_animals.transform.SetParent(Child(ui, "badge").transform, false);
             ui.playerSettings = Settings();
             ui.profileIconList = Icons();
         });
+    }
+
+    static BtnItemShop ShopButton(string nome, bool daily, Transform parent)
+    {
+        return Create<BtnItemShop>(b =>
+        {
+            b.nome = b.item.nome = nome;
+            b.daily = daily;
+            b.item.items.Add(new ItemLoot(0, Item.Gold, 0));
+        }, parent);
+    }
+
+    static void Keys(BtnBauChaves b, bool win)
+    {
+        b.win = win;
+        b.btns = Blanks(2);
+        // The count's holder is shown and hidden around it.
+        b.txt_qtd.transform.SetParent(Child(b, "qtd").transform, false);
+    }
+
+    /// <summary>
+    /// A counting text: LerpText on the text it writes.
+    /// </summary>
+    static void Lerp(TextMeshProUGUI text)
+    {
+        LerpText l = text.gameObject.AddComponent<LerpText>();
+        l.txt_valor = text;
+        Fill(l);
+    }
+
+    /// <summary>
+    /// A prefab of the script, held out of the live scene.
+    /// </summary>
+    static GameObject Prefab<T>(Action<T> wire = null) where T : MonoBehaviour
+    {
+        GameObject go = Create(wire).gameObject;
+        EngineHost.RegisterPrefab("Menu/" + typeof(T).Name, go);
+        return go;
+    }
+
+    /// <summary>
+    /// The animal models Resources.Load finds as "Animals/name_n" (n = 0 for the base skin, then the
+    /// animal's skins in order), as MossBA.GetSkinModel asks for them.
+    /// </summary>
+    public static void Models(GenericPlayer p)
+    {
+        for (int a = 0; a < p.animalStats.Count; a++)
+            for (int n = 0; n <= p.animalSkins.FindAll(s => s.id_animal == a).Count; n++)
+            {
+                string path = "Animals/" + p.animalStats[a].name + "_" + n;
+                if (Resources.Load<GameObject>(path) == null)
+                    EngineHost.RegisterPrefab(path, Create<MudarOutline>(m => m.name = path.Substring(8)).gameObject);
+            }
     }
 
     /// <summary>
@@ -44,7 +186,7 @@ public static partial class Scenes
         for (int i = 0; i < 8; i++)
             s.desc_animals[i] = "Animal " + i;
         for (int i = 0; i < 5; i++)
-            s.currency[i] = new GameObject("currency" + i);
+            EngineHost.RegisterPrefab("Currency/" + i, s.currency[i] = new GameObject("currency" + i));
         return s;
     }
 

@@ -548,7 +548,7 @@ namespace AldeTra
             Match processMatch = _processPat.Match(msg);
             if (processMatch.Success)
             {
-                string[] patMatch = _processPat.Split(msg);
+                string[] patMatch = { "", processMatch.Groups[1].Value, processMatch.Groups[2].Value, processMatch.Groups[3].Value, processMatch.Groups[4].Value, "" };
 
                 // If trying to access an index outside the bounds of our array
                 if (patMatch.Length != 6)
