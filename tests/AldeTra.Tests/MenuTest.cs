@@ -40,6 +40,13 @@ public class MenuTest
         return UI.Panel_Animal.GetComponent<Panel_Animal>();
     }
 
+    static Panel_Settings OpenSettings(Game game)
+    {
+        UI.AbrirSettings();
+        game.Step(1);
+        return UI.Panel_Settings.GetComponent<Panel_Settings>();
+    }
+
     [Fact]
     public void AccountPanelAndCountdowns()
     {
@@ -280,18 +287,14 @@ public class MenuTest
         using (Game game = new Game())
         {
             game.Register("Som");
-            UI.AbrirSettings();
-            game.Step(1);
-            Panel_Settings settings = UI.Panel_Settings.GetComponent<Panel_Settings>();
+            Panel_Settings settings = OpenSettings(game);
             Assert.Equal(new[] { "ON", "v 1.0" }, new[] { settings.txt_sound.text, settings.txt_version.text });
             settings.ToggleSound();
             Assert.Equal(0f, AudioListener.volume);
 
             SceneManager.LoadScene("Menu");
             game.Step(2);
-            UI.AbrirSettings();
-            game.Step(1);
-            Panel_Settings again = UI.Panel_Settings.GetComponent<Panel_Settings>();
+            Panel_Settings again = OpenSettings(game);
             Assert.NotSame(settings, again);
             Assert.Equal("OFF", again.txt_sound.text);
         }
@@ -303,9 +306,7 @@ public class MenuTest
         using (Game game = new Game())
         {
             game.Register("Livre");
-            UI.AbrirSettings();
-            game.Step(1);
-            Panel_Settings settings = UI.Panel_Settings.GetComponent<Panel_Settings>();
+            Panel_Settings settings = OpenSettings(game);
             FB.SignInNextLogin("555", "token");
             settings.ToggleFacebook();
             Assert.True(game.Until(() => settings.facebook));
@@ -322,9 +323,7 @@ public class MenuTest
             lock (game.server.Sync)
                 game.server.CreateAccount("Outra", "outra@outra", "", 777);
             game.Register("Minha");
-            UI.AbrirSettings();
-            game.Step(1);
-            Panel_Settings settings = UI.Panel_Settings.GetComponent<Panel_Settings>();
+            Panel_Settings settings = OpenSettings(game);
             FB.SignInNextLogin("777", "token");
             settings.ToggleFacebook();
             Assert.True(game.Until(() => settings.panel_facebookOther.activeSelf));
@@ -334,6 +333,24 @@ public class MenuTest
             Assert.True(game.Until(() => settings.facebook));
             Assert.Equal("<color=#00ff00>Account Replaced", Note());
             Assert.Equal(new long[] { 777, 0 }, new[] { game.Account("Minha").facebook, game.Account("Outra").facebook });
+        }
+    }
+
+    [Fact]
+    public void FacebookReplaceSwitchesToTheOtherAccount()
+    {
+        using (Game game = new Game())
+        {
+            lock (game.server.Sync)
+                game.server.CreateAccount("Outra", "Outra@Outra", Server.Md5("a"), 777);
+            game.Register("Minha");
+            Panel_Settings settings = OpenSettings(game);
+            FB.SignInNextLogin("777", "token");
+            settings.ToggleFacebook();
+            Assert.True(game.Until(() => settings.panel_facebookOther.activeSelf));
+            settings.Replace();
+            Assert.True(game.Until(() => UI != null && UI.panelConta.txt_nome.text == "Outra", 30));
+            Assert.Equal(0, game.Account("Minha").facebook);
         }
     }
 
