@@ -9,8 +9,8 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>
-    /// The menu's hub: UIManager and Manager, the account panel, the lobby's buttons, the shop and
-    /// the screens UIManager opens, and the art asset and icon list.
+    /// The menu's hub: UIManager and Manager, the account panel, the lobby's buttons, the store, ads
+    /// and the shop, the screens UIManager opens, and the art asset and icon list.
     /// </summary>
     public static UIManager Menu()
     {
@@ -60,11 +60,17 @@ public static partial class Scenes
         Create<BtnBauChaves>(b => Keys(b, true), brawl.transform);
         Create<BtnNextRewardRank>(b => b.panelRewards = road, brawl.transform);
 
-        // The shop: a button per coin and gem item (key chests are bought in the lobby, real-money
-        // items need the store's prices: issue 5), one per daily, and the confirm panel's button.
+        // The store (its prices before the shop's buttons draw them), the video chest's ads and the
+        // AppCoins purchaser, which starts whether or not Core.aptoide sends purchases to it.
+        Create<PurchaserUnity>();
+        Create<VideoAds>();
+        Create<Logic>();
+
+        // The shop: a button per coin, gem and real-money item (key chests are bought in the lobby),
+        // one per daily, and the confirm panel's button.
         GameObject shop = new GameObject("Panel_Shop");
         foreach (ShopItem i in p.shopItems)
-            if (i.tipo_custo != "Chaves" && i.tipo_custo != "Dinheiro")
+            if (i.tipo_custo != "Chaves")
                 ShopButton(i.nome, false, shop.transform);
         BtnItemShop[] dailies = p.itemDailies.ConvertAll(d => ShopButton(d.item.nome, true, shop.transform)).ToArray();
         GameObject confirm = new GameObject("Panel_ConfirmPurchase");

@@ -16,7 +16,7 @@ public class MenuTest
 {
     static UIManager UI => UIManager.manager;
 
-    static string Note()
+    internal static string Note()
     {
         Transform canvas = UI.canvas;
         return canvas.GetChild(canvas.childCount - 1).GetComponent<NotificationUITxt>().txt.text;
