@@ -17,6 +17,8 @@ public static partial class Scenes
         EngineHost.RegisterScene("CoreSetup", () => CoreSetup());
         EngineHost.RegisterScene("Intro", () => Intro());
         EngineHost.RegisterScene("Menu", () => Menu());
+        EngineHost.RegisterScene("Game", () => Game());
+        EngineHost.RegisterScene("Results", () => Results());
     }
 
     /// <summary>

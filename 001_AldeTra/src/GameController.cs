@@ -1,5 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using AldeTra;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The match: the players, the map, the kill board and the match events of the game's server.
@@ -26,6 +30,18 @@ public class GameController : MonoBehaviour
     public Animator camera_anim;
     public Animator anim_start;
 
+    // Each opponent is made from prefab_oponente; notices and kill board rows go under the canvas.
+    public GameObject prefab_oponente;
+    public GameObject prefab_notification;
+    public Transform canvas;
+    public GameObject prefab_rank;
+    public Transform content_rank;
+    public string cena_resultados = "Results";
+
+    public Dictionary<long, int> kills = new Dictionary<long, int>();
+    public Dictionary<long, int> mortes = new Dictionary<long, int>();
+
+    private MossBA moss;
     private int bulletID;
 
     /// <summary>
@@ -39,15 +55,115 @@ public class GameController : MonoBehaviour
     void Awake()
     {
         gameController = this;
+
+        // Online (none of the offline flags), the match is run by the server's events, which
+        // MossBA calls without a null check: they are listened to as soon as the scene is up.
+        if (!tutorial && !bots && !training)
+        {
+            moss = Core.main.moss;
+            moss.gameStarting_Evt += OnGameStarting;
+            moss.gameStarted_Evt += OnGameStarted;
+            moss.playerDie_Evt += OnPlayerDieHandler;
+            moss.gameFinished_Evt += OnGameFinished;
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (moss != null)
+        {
+            moss.gameStarting_Evt -= OnGameStarting;
+            moss.gameStarted_Evt -= OnGameStarted;
+            moss.playerDie_Evt -= OnPlayerDieHandler;
+            moss.gameFinished_Evt -= OnGameFinished;
+        }
+    }
+
+    /// <summary>
+    /// The local player (in the scene, waiting inactive) and an opponent for every other user, each
+    /// at its spawn point and built by Init before its Start runs; then the countdown.
+    /// </summary>
+    public void OnGameStarting(BAGameStartingVO starting)
+    {
+        foreach (BAGameStartUser user in starting.users)
+        {
+            Transform spawn = mapa.spawnPoints[user.spawnPoint].transform;
+            CharacterBase personagem = playerController;
+            if (user.id != Core.main.player.id)
+            {
+                personagem = Instantiate(prefab_oponente, spawn.position, spawn.rotation).GetComponent<OpponentController>();
+                enemies[user.id] = personagem.transform;
+            }
+            personagem.transform.position = spawn.position;
+            personagem.Init(user, false);
+            personagem.gameObject.SetActive(true);
+        }
+
+        Camera.main.GetComponent<CameraFollow>().StartLerp();
+        UpdateKills();
+        StartCoroutine(Contagem(starting.gameStartCountdown));
+    }
+
+    public IEnumerator Contagem(int segundos)
+    {
+        panel_started.SetActive(true);
+        for (int i = segundos; i > 0; i--)
+        {
+            anim_start.Play(i.ToString(), 0, 0f);
+            AudioManager.audio.PlayCombate(i);
+            yield return new WaitForSeconds(1f);
+        }
+    }
+
+    public void OnGameStarted(string msg)
+    {
+        StopAllCoroutines();
+        gameActive = true;
+        anim_start.Play("Start", 0, 0f);
+        AudioManager.audio.PlayCombate(0);
+        AudioManager.audio.PlayMusicaCombate();
+        Invoke("FecharPanelStarted", 1f);
+    }
+
+    public void FecharPanelStarted()
+    {
+        panel_started.SetActive(false);
+    }
+
+    /// <summary>
+    /// The match is over: every character stops, and the results PanelGameResults reads are saved
+    /// before the results scene loads.
+    /// </summary>
+    public void OnGameFinished(GameResultVO results)
+    {
+        gameActive = false;
+        foreach (CharacterBase personagem in Personagens())
+        {
+            personagem.EndGame();
+        }
+        AudioManager.audio.PlayCombate(-1);
+        panel_started.SetActive(true);
+        anim_start.Play("Times Up", 0, 0f);
+        PlayerPrefs.SetString("gameResults", JsonUtility.ToJson(results));
+        Invoke("AbrirResultados", 2f);
+    }
+
+    public void AbrirResultados()
+    {
+        SceneManager.LoadScene(cena_resultados);
     }
 
     public void SetNotification(string text)
     {
+        GameObject notification = Instantiate(prefab_notification, canvas);
+        notification.transform.SetAsLastSibling();
+        notification.GetComponent<NotificationUITxt>().SetText(text);
     }
 
     public string GetPlayerNameByID(long id)
     {
-        return "";
+        CharacterBase personagem = Personagem(id);
+        return personagem != null ? personagem.user.name : "";
     }
 
     public int GetRandomSpawn()
@@ -55,11 +171,67 @@ public class GameController : MonoBehaviour
         return Random.Range(0, mapa.spawnPoints.Length);
     }
 
+    /// <summary>
+    /// args[1] is the killer: the death is counted for id and the kill for the killer, unless there
+    /// is none (0, unknown, or the player himself).
+    /// </summary>
     public void OnPlayerDieHandler(long id, string[] args)
     {
+        long killer;
+        long.TryParse(args[1], out killer);
+        mortes[id] = Contar(mortes, id) + 1;
+        if (killer != id && Personagem(killer) != null)
+        {
+            kills[killer] = Contar(kills, killer) + 1;
+            if (Personagem(id) != null)
+            {
+                Personagem(id).lastHitBy = killer;
+            }
+        }
+        UpdateKills();
     }
 
+    /// <summary>
+    /// One row a player, most kills first, and the crown on the living leader once he has a kill.
+    /// </summary>
     public void UpdateKills()
     {
+        foreach (Transform row in content_rank)
+        {
+            Destroy(row.gameObject);
+        }
+
+        List<CharacterBase> ordem = Personagens().OrderByDescending(p => Contar(kills, p.user.id)).ToList();
+        for (int i = 0; i < ordem.Count; i++)
+        {
+            BAGameStartUser user = ordem[i].user;
+            Instantiate(prefab_rank, content_rank).GetComponent<BtnRankResults>().SetBtn((int)user.id, user.name, user.character, i, Contar(kills, user.id));
+            ordem[i].crown.SetActive(i == 0 && Contar(kills, user.id) > 0 && ordem[i].alive);
+        }
+    }
+
+    public int Contar(Dictionary<long, int> contagem, long id)
+    {
+        int n;
+        contagem.TryGetValue(id, out n);
+        return n;
+    }
+
+    /// <summary>
+    /// The local player and the opponents built so far.
+    /// </summary>
+    public List<CharacterBase> Personagens()
+    {
+        List<CharacterBase> lista = enemies.Values.Select(t => t.GetComponent<CharacterBase>()).ToList();
+        if (playerController != null)
+        {
+            lista.Insert(0, playerController);
+        }
+        return lista;
+    }
+
+    public CharacterBase Personagem(long id)
+    {
+        return Personagens().Find(p => p.user.id == id);
     }
 }
