@@ -154,6 +154,7 @@ public class MatchTest
     {
         using (Game game = new Game())
         {
+            game.server.RegenSeconds = 2;
             GameController gc = Partida(game, out Rival rui);
             PlayerController ana = gc.playerController;
             OpponentController oponente = gc.enemies[rui.id].GetComponent<OpponentController>();
@@ -166,6 +167,9 @@ public class MatchTest
             Assert.True(game.Until(() => rui.got.Exists(m => m.action == "B_HIT")));
             Assert.EndsWith(" 620 480 0}\"", rui.Last("B_HIT"));
             Assert.False(Core.Instance.internetBad.activeSelf);
+
+            // Unhit for a while, Rui heals a tenth of his life.
+            Assert.True(game.Until(() => oponente.healthTxt.text == "730", 60));
         }
     }
 
@@ -233,6 +237,7 @@ public class MatchTest
             Assert.True(game.Until(() => panel.content_results.transform.childCount == 2));
             Assert.StartsWith("1\n<color=#00ff00>Ana", panel.content_results.GetComponentsInChildren<PlayerResults>()[0].txt_rankName.text);
 
+            Assert.True(Core.main.moss.gameStarting_Evt == null && Core.main.moss.playerShoot_Evt == null);
             panel.GoToRewards();
             GenericPlayer p = Core.main.player;
             Assert.Equal(new[] { 2, 25, 8, 4, 1, 3 }, new[] { p.nivel, p.xp, p.trofeus, p.chaves_bau, p.chaves_bau_win, p.keys_collected });
