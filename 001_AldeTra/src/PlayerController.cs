@@ -854,6 +854,7 @@ public class PlayerController : CharacterBase {
 
         ping = false;
         Debug.Log("ping: " + time_ping);
+        time_ping = 0f;
         InstantiateProjectile(respProjectileID, respShootPosition, respShootRotation, respEndShootPosition, true);
     }
 

@@ -174,6 +174,34 @@ public class MatchTest
     }
 
     [Fact]
+    public void TheBadConnectionWarningShowsOnlyWhileAnAttackWaitsForTheServer()
+    {
+        using (Game game = new Game())
+        {
+            GameController gc = Partida(game, out Rival rui);
+            PlayerController ana = gc.playerController;
+            GameObject aviso = Core.Instance.internetBad;
+            ana.attackEnergy = 100;
+            ana.SpecialAttack();
+
+            // While the server is held, the special's echo is late.
+            lock (game.server.Sync)
+            {
+                ana.AttackJoystick();
+                game.Step(40);
+                Assert.True(aviso.activeSelf);
+            }
+            Assert.True(game.Until(() => !aviso.activeSelf && !ana.ping));
+
+            // The next shot is echoed at once: no warning.
+            Assert.True(game.Until(() => !ana.shoot_cooldown && !ana.attacking && ana.energia >= 1));
+            ana.AttackJoystick();
+            Assert.False(game.Until(() => aviso.activeSelf, 0.3f));
+            Assert.False(ana.ping);
+        }
+    }
+
+    [Fact]
     public void ADeathCountsOnTheKillBoardAndThePlayerRespawns()
     {
         using (Game game = new Game())
