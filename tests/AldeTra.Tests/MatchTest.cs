@@ -193,11 +193,15 @@ public class MatchTest
             }
             Assert.True(game.Until(() => !aviso.activeSelf && !ana.ping));
 
-            // The next shot is echoed at once: no warning.
+            // The next shot's echo is late by less than half a second: no warning.
             Assert.True(game.Until(() => !ana.shoot_cooldown && !ana.attacking && ana.energia >= 1));
-            ana.AttackJoystick();
-            Assert.False(game.Until(() => aviso.activeSelf, 0.3f));
-            Assert.False(ana.ping);
+            lock (game.server.Sync)
+            {
+                ana.AttackJoystick();
+                game.Step(20);
+                Assert.False(aviso.activeSelf);
+            }
+            Assert.True(game.Until(() => !ana.ping));
         }
     }
 
