@@ -215,9 +215,8 @@ public class MatchTest
             PlayerController ana = gc.playerController;
             long id = Core.main.player.id;
 
-            // Rui's bullets hit Ana five times: 5 x 209 takes her 1000 below zero.
-            for (int i = 1; i <= 5; i++)
-                rui.Send("B_HIT", Frame(i, rui.id, id, 0, 0, 0, 0));
+            // Rui's special hits Ana: its 1210 takes her 1000 below zero.
+            rui.Send("B_HIT", Frame(1, rui.id, id, 1, 0, 0, 0));
             Assert.True(game.Until(() => !ana.alive));
             Assert.Equal("Rui<color=#ffffff> killed you!", ana.txt_killed.text);
             Assert.Equal("0", ana.healthTxt.text);
