@@ -15,10 +15,7 @@ public static partial class Scenes
     /// </summary>
     public static LobbyManager Lobby()
     {
-        LobbyManager lobby = Create<LobbyManager>(l => l.txt_starting.gameObject.SetActive(false));
-        if (UIManager.manager != null)
-            UIManager.manager.lobby = lobby;
-        return lobby;
+        return Create<LobbyManager>(l => l.txt_starting.gameObject.SetActive(false));
     }
 
     /// <summary>

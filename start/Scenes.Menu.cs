@@ -15,7 +15,7 @@ public static partial class Scenes
     public static UIManager Menu()
     {
         GenericPlayer p = Core.main.player;
-        Models(p);
+        Animais();
         Create<Manager>();
         Create<FacebookLogin>();
         PanelConta conta = Create<PanelConta>();
@@ -91,8 +91,10 @@ public static partial class Scenes
             }
         });
 
+        LobbyManager lobby = Lobby();
         return Create<UIManager>(ui =>
         {
+            ui.lobby = lobby;
             ui.panelConta = conta;
             ui.Panel_Conta = conta.gameObject;
             ui.Panel_Animal = animal.gameObject;
@@ -153,21 +155,6 @@ public static partial class Scenes
         GameObject go = Create(wire).gameObject;
         EngineHost.RegisterPrefab("Menu/" + typeof(T).Name, go);
         return go;
-    }
-
-    /// <summary>
-    /// The animal models Resources.Load finds as "Animals/name_n" (n = 0 for the base skin, then the
-    /// animal's skins in order), as MossBA.GetSkinModel asks for them.
-    /// </summary>
-    public static void Models(GenericPlayer p)
-    {
-        for (int a = 0; a < p.animalStats.Count; a++)
-            for (int n = 0; n <= p.animalSkins.FindAll(s => s.id_animal == a).Count; n++)
-            {
-                string path = "Animals/" + p.animalStats[a].name + "_" + n;
-                if (Resources.Load<GameObject>(path) == null)
-                    EngineHost.RegisterPrefab(path, Create<MudarOutline>(m => m.name = path.Substring(8)).gameObject);
-            }
     }
 
     /// <summary>

@@ -153,6 +153,14 @@ public class GameController : MonoBehaviour
         SceneManager.LoadScene(cena_resultados);
     }
 
+    /// <summary>
+    /// An emote button: sends the emoji's index to the match, which shows it over the character.
+    /// </summary>
+    public void Emote(int emoji)
+    {
+        Core.main.moss.Emote(emoji.ToString());
+    }
+
     public void SetNotification(string text)
     {
         GameObject notification = Instantiate(prefab_notification, canvas);

@@ -276,7 +276,7 @@ public class MatchRulesTest
         using (Game game = new Game())
         {
             game.Register("Ana");
-            LobbyManager lobby = Scenes.Lobby();
+            LobbyManager lobby = UIManager.manager.lobby;
             game.Step(1);
             Moss<PQMossUserVO>.MossUser outro = new Moss<PQMossUserVO>.MossUser(99, "lobby");
 

@@ -60,7 +60,7 @@ public class MatchTest
         game.server.CountdownSeconds = 1;
         game.server.Seed.values.currentMap.n_jogadores = 2;
         game.Register("Ana");
-        LobbyManager lobby = Scenes.Lobby();
+        LobbyManager lobby = UIManager.manager.lobby;
         game.Step(1);
         lobby.JoinBattleRoyale(animal);
         rui = new Rival(game, "Rui");
@@ -81,7 +81,7 @@ public class MatchTest
         {
             game.server.LobbySeconds = game.server.LobbySecondsTwo = 60;
             game.Register("Ana");
-            LobbyManager lobby = Scenes.Lobby();
+            LobbyManager lobby = UIManager.manager.lobby;
             Btn_Animal btn = Scenes.Create<Btn_Animal>();
             btn.SetAnimal(Core.main.player.animals[1], 1, true, true, false);
             UIManager.manager.pickAnimal = true;
@@ -110,7 +110,7 @@ public class MatchTest
         {
             game.server.LobbySeconds = 1;
             game.Register("Ana");
-            LobbyManager lobby = Scenes.Lobby();
+            LobbyManager lobby = UIManager.manager.lobby;
             game.Step(1);
             lobby.JoinBattleRoyale(0);
 
@@ -240,7 +240,7 @@ public class MatchTest
             CharacterBase oponente = gc.enemies[rui.id].GetComponent<CharacterBase>();
 
             rui.Send("EMOTE", "3");
-            Core.main.moss.Emote("2");
+            gc.Emote(2);
             Assert.True(game.Until(() => oponente.emoji.activeSelf && gc.playerController.emoji.activeSelf));
             Assert.Same(gc.emojis[3], oponente.emoji_img.sprite);
             Assert.Same(gc.emojis[2], gc.playerController.emoji_img.sprite);
