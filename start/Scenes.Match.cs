@@ -21,9 +21,9 @@ public static partial class Scenes
     /// <summary>
     /// The match: GameController, the map with eight spawn points on a ring, the main camera that
     /// follows the local player (in the scene, inactive until the match spawns him), the opponent
-    /// prefab, the kill board, the notices and the attack button.
+    /// prefab, the kill board, the notices and the attack button; wire sets what an offline scene sets.
     /// </summary>
-    public static GameController Game()
+    public static GameController Game(Action<GameController> wire = null)
     {
         Animais();
         Mapa mapa = Create<Mapa>(m =>
@@ -70,6 +70,7 @@ public static partial class Scenes
                 return n;
             });
             g.prefab_rank = Prefab("Match/RankRow", () => Modelo<BtnRankResults>("RankRow").gameObject);
+            wire?.Invoke(g);
         });
     }
 

@@ -19,6 +19,8 @@ public static partial class Scenes
         EngineHost.RegisterScene("Menu", () => Menu());
         EngineHost.RegisterScene("Game", () => Game());
         EngineHost.RegisterScene("Results", () => Results());
+        EngineHost.RegisterScene("tutorial", () => Tutorial());
+        EngineHost.RegisterScene("training", () => Training());
     }
 
     /// <summary>

@@ -37,6 +37,7 @@ public class GameController : MonoBehaviour
     public GameObject prefab_rank;
     public Transform content_rank;
     public string cena_resultados = "Results";
+    public int n_bots = 3;
 
     public Dictionary<long, int> kills = new Dictionary<long, int>();
     public Dictionary<long, int> mortes = new Dictionary<long, int>();
@@ -66,6 +67,59 @@ public class GameController : MonoBehaviour
             moss.playerDie_Evt += OnPlayerDieHandler;
             moss.gameFinished_Evt += OnGameFinished;
         }
+        else
+        {
+            // Offline (the tutorial and training) there is no countdown: the match runs from the start.
+            gameActive = true;
+        }
+    }
+
+    void Start()
+    {
+        if (bots)
+        {
+            CriarTreino();
+        }
+    }
+
+    /// <summary>
+    /// Training: the local player from the animal UIManager.OpenTraining saved under "training"
+    /// (its stats by Manager.GetStatAnimal from his level and upgrades, its selected skin), and
+    /// n_bots bots from the animals' plain stats, spread over the map, chasing him.
+    /// </summary>
+    public void CriarTreino()
+    {
+        GenericPlayer jogador = Core.main.player;
+        int a = PlayerPrefs.GetInt("training");
+        AnimalProgress p = jogador.animals[a];
+        AnimalStats st = jogador.animalStats[a];
+        Manager m = Manager.manager;
+        Entrar(playerController, new BAGameStartUser(jogador.id, jogador.name, 0, a, p.selec_skin,
+            m.GetStatAnimal(p.level, st.vida, p.upgrade_vida), m.GetStatAnimal(p.level, st.damage, p.upgrade_attack), st.charge, st.charge_rate,
+            m.GetStatAnimal(p.level, st.special, p.upgrade_special), st.special_charge_rate, st.range, st.range_special, st.movement, st.damage_count), false);
+
+        for (int i = 0; i < n_bots; i++)
+        {
+            int c = i % jogador.animalStats.Count;
+            AnimalStats b = jogador.animalStats[c];
+            OpponentController bot = Instantiate(prefab_oponente, Vector3.zero, Quaternion.identity).GetComponent<OpponentController>();
+            bot.target = playerController.gameObject;
+            Entrar(bot, new BAGameStartUser(jogador.id + 1 + i, b.name, (i + 1) * mapa.spawnPoints.Length / (n_bots + 1), c, 0,
+                b.vida, b.damage, b.charge, b.charge_rate, b.special, b.special_charge_rate, b.range, b.range_special, b.movement, b.damage_count), true);
+            enemies[bot.user.id] = bot.transform;
+        }
+        UpdateKills();
+    }
+
+    /// <summary>
+    /// An offline character at its spawn point, built by Init under its own id before its Start runs.
+    /// </summary>
+    public void Entrar(CharacterBase personagem, BAGameStartUser user, bool bot)
+    {
+        personagem.transform.position = mapa.spawnPoints[user.spawnPoint].transform.position;
+        personagem.id_offline = user.id;
+        personagem.Init(user, bot);
+        personagem.gameObject.SetActive(true);
     }
 
     void OnDestroy()

@@ -27,10 +27,10 @@ public class Panel_Animals : MonoBehaviour
 
 	public void Training()
 	{
-		// SetPainel reads training while building the buttons, so this call passes the old value.
-		// The flag only affects the next build.
-		SetPainel(true);
+		// SetPainel reads training while building the buttons, so the flag is set before the
+		// build.
 		training = true;
+		SetPainel(true);
 	}
 
 	public void SetPainel(bool game)

@@ -117,7 +117,7 @@ public class PlayerController : CharacterBase {
             transform.position = GameController.gameController.mapa.spawnPoints[int.Parse(respawnPoint)].transform.position;
             // The new position is sent straight away so other clients do not see the player at the
             // place where they died.
-            gameHelper.SendPlayerPosition(transform.position, transform.rotation);
+            if (online) gameHelper.SendPlayerPosition(transform.position, transform.rotation);
             Camera.main.gameObject.GetComponent<CameraFollow>().StartLerp();
 
             GameObject spawn_part = Instantiate(prefab_poeira_spawn, transform.position, Quaternion.identity);
