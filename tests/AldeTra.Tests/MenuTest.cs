@@ -399,27 +399,6 @@ public class MenuTest
     }
 
     [Fact]
-    public void FreeChestWaitsForTheNextPeriod()
-    {
-        using (Game game = new Game())
-        {
-            GenericPlayer p = game.Register("Video");
-            UI.bau_video.Click();
-            // The watched video asks for the chest as VideoAds does.
-            UI.shopCallback = "Shop";
-            Core.main.moss.PurchaseItem("daily0", "Daily");
-            UI.comprar = true;
-            Assert.True(game.Until(() => UI.Panel_Loot.GetComponent<Panel_Loot>().chest_wait));
-            Assert.True(game.Until(() => UI.bau_video.collected && UI.bau_video.txt_custo.text.EndsWith("S")));
-            UI.bau_video.Click();
-            Assert.Equal("<color=#ff0000>Need to wait before collecting again", Note());
-            Server.Account acc = game.Account("Video");
-            Assert.Equal(p.hora_reset_bauVideo, acc.hora_reset_bauVideo);
-            Assert.Equal(550, acc.credits);
-        }
-    }
-
-    [Fact]
     public void UpgradeChecksFundsBeforeLevelAndTokensBeforeCoins()
     {
         using (Game game = new Game())

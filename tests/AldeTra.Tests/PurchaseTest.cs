@@ -81,6 +81,8 @@ public class PurchaseTest
             Assert.True(game.Until(() => p.hora_reset_bauVideo > reset && UI.bau_video.collected));
             Assert.Equal(game.Account("Anuncio").hora_reset_bauVideo, p.hora_reset_bauVideo);
             Assert.True(UI.hora_bau > 0);
+            UI.bau_video.Click();
+            Assert.Equal("<color=#ff0000>Need to wait before collecting again", MenuTest.Note());
         }
     }
 
