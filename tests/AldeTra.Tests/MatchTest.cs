@@ -278,6 +278,12 @@ public class MatchTest
                 GameServer.Server.Account a = game.Account("Ana");
                 Assert.Equal(new[] { 2, 25, 8, 4, 1, 3, 1 }, new[] { a.nivel, a.xp, a.trofeus, a.chaves_bau, a.chaves_bau_win, a.keys_collected, a.wins });
             }
+
+            // Play again: back in the main room, the menu opens on the animal pick for a match.
+            panel.PlayAgain();
+            Assert.True(game.Until(() => UIManager.manager != null && UIManager.manager.Panel_Animals.activeSelf && Core.main.moss.GetMySelf.room == "main"));
+            Assert.True(UIManager.manager.pickAnimal);
+            Assert.False(UIManager.manager.Panel_Tabs.activeSelf);
         }
     }
 }
