@@ -14,7 +14,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
     }
 
@@ -37,14 +36,12 @@ namespace UnityEngine.Purchasing
     {
         public decimal localizedPrice = 0.99m;
         public string isoCurrencyCode = "USD";
-        public string localizedPriceString = "$0.99";
     }
 
     public class Product
     {
         public ProductDefinition definition;
         public ProductMetadata metadata = new ProductMetadata();
-        public bool availableToPurchase = true;
     }
 
     public class ProductCollection
@@ -86,10 +83,9 @@ namespace UnityEngine.Purchasing
             public IStoreListener listener;
             public ProductCollection products { get; set; }
 
-            public void InitiatePurchase(string productId) => InitiatePurchase(products.WithID(productId));
-
-            public void InitiatePurchase(Product product)
+            public void InitiatePurchase(string productId)
             {
+                Product product = products.WithID(productId);
                 bool paid = StandardPurchasingModule.CompleteNextPurchase && product != null;
                 StandardPurchasingModule.CompleteNextPurchase = false;
                 EngineHost.Post(() =>

@@ -53,7 +53,6 @@ namespace UnityEngine
         internal Material() { }
         public Material(Material source) { floats = new Dictionary<string, float>(source.floats); mainTexture = source.mainTexture; name = source.name; }
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
     }
 
     public class Renderer : Behaviour
