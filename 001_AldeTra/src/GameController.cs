@@ -40,7 +40,6 @@ public class GameController : MonoBehaviour
     public int n_bots = 3;
 
     public Dictionary<long, int> kills = new Dictionary<long, int>();
-    public Dictionary<long, int> mortes = new Dictionary<long, int>();
 
     private MossBA moss;
     private int bulletID;
@@ -234,14 +233,13 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// args[1] is the killer: the death is counted for id and the kill for the killer, unless there
-    /// is none (0, unknown, or the player himself).
+    /// args[1] is the killer: the kill is counted for him, unless there is none (0, unknown, or the
+    /// player himself).
     /// </summary>
     public void OnPlayerDieHandler(long id, string[] args)
     {
         long killer;
         long.TryParse(args[1], out killer);
-        mortes[id] = Contar(mortes, id) + 1;
         if (killer != id && Personagem(killer) != null)
         {
             kills[killer] = Contar(kills, killer) + 1;

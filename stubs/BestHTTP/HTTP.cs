@@ -32,11 +32,10 @@ namespace BestHTTP
     {
         public Uri Address;
         public NetworkCredential Credentials;
-        public bool IsTransparent;
 
         public HTTPProxy(Uri address, NetworkCredential credentials = null, bool isTransparent = true)
         {
-            Address = address; Credentials = credentials; IsTransparent = isTransparent;
+            Address = address; Credentials = credentials;
         }
 
         public IWebProxy ToWebProxy() => new WebProxy(Address) { Credentials = Credentials };

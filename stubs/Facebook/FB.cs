@@ -8,11 +8,7 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result);
 
-    public interface ILoginResult
-    {
-        AccessToken AccessToken { get; }
-        bool Cancelled { get; }
-    }
+    public interface ILoginResult { }
 
     public class AccessToken
     {
@@ -24,11 +20,7 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        private class LoginResult : ILoginResult
-        {
-            public AccessToken AccessToken { get; set; }
-            public bool Cancelled => AccessToken == null;
-        }
+        private class LoginResult : ILoginResult { }
 
         private static AccessToken nextLogin;
 
@@ -60,7 +52,7 @@ namespace Facebook.Unity
             EngineHost.Post(() =>
             {
                 AccessToken.CurrentAccessToken = token;
-                callback?.Invoke(new LoginResult { AccessToken = token });
+                callback?.Invoke(new LoginResult());
             });
         }
     }

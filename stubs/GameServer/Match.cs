@@ -224,6 +224,7 @@ namespace GameServer
         }
 
         // G_FINISHED to each player still in the room with its GameResultVO, applied to its account as PanelGameResults applies it.
+        // The stand-in's own rule for the extra keys: one for each kill (chaves_kills) and one for a match without a death (chaves_deaths).
         void Finish(Match m)
         {
             Matches.Remove(m);
@@ -239,22 +240,24 @@ namespace GameServer
                 int xp = ByPlace(XpByPlace, i), trofeus = Math.Max(ByPlace(TrophiesByPlace, i), -acc.trofeus);
                 int chaves = Math.Max(0, Math.Min(ByPlace(KeysByPlace, i), acc.values.max_keys - acc.keys_collected));
                 int chaves_win = i == 0 ? Math.Max(0, Math.Min(1, acc.values.max_keys_win - acc.keys_win_collected)) : 0;
+                int chaves_kills = order[i].kills, chaves_deaths = order[i].deaths == 0 ? 1 : 0;
                 int levelUp = acc.xp + xp >= LevelUpMax(acc.nivel) ? 1 : 0, rankUp = acc.trofeus + trofeus >= TrophiesMax(acc.rank) ? 1 : 0;
 
                 acc.xp += xp - levelUp * LevelUpMax(acc.nivel);
                 acc.nivel += levelUp;
                 acc.trofeus += trofeus;
                 acc.rank += rankUp;
-                acc.chaves_bau += chaves + levelUp + rankUp;
+                acc.chaves_bau += chaves + levelUp + rankUp + chaves_kills + chaves_deaths;
                 acc.chaves_bau_win += chaves_win;
                 acc.keys_collected += chaves;
                 acc.keys_win_collected += chaves_win;
                 acc.kills += order[i].kills;
                 acc.wins += i == 0 ? 1 : 0;
+                acc.time_played += MatchSeconds;
                 acc.animals[order[i].character].times_played++;
 
                 if (order[i].Session.Room == m.Room)
-                    Send(order[i].Session, "G_FINISHED", Json(new { xp, trofeus, chaves, chaves_win, levelUp, rankUp, chaves_kills = 0, chaves_deaths = 0, results }));
+                    Send(order[i].Session, "G_FINISHED", Json(new { xp, trofeus, chaves, chaves_win, levelUp, rankUp, chaves_kills, chaves_deaths, results }));
             }
         }
 

@@ -85,6 +85,8 @@ namespace GameServer
             public Values values;
             public List<GameMap> maps;
             public ResetSeconds resetSeconds;
+            /// <summary>The lowest app version _VALIDATE_VERSION accepts (Moss sends its appVersion).</summary>
+            public long lowestVersion;
         }
     }
 }

@@ -16,7 +16,12 @@ namespace GameServer
         void InitMoss()
         {
             Commands["_TOKEN"] = (s, a, r) => { s.Token = Guid.NewGuid().ToString("N"); Send(s, "_TOKEN", s.Token, r); };
-            Commands["_VALIDATE_VERSION"] = (s, a, r) => Send(s, "_VALIDATE_VERSION", "OK", r);
+            Commands["_VALIDATE_VERSION"] = (s, a, r) =>
+            {
+                long version;
+                long.TryParse(Arg(a, 0), out version);
+                Send(s, "_VALIDATE_VERSION", version < Seed.lowestVersion ? "ERROR" : "OK", r);
+            };
             Commands["_SERVER_TIME"] = (s, a, r) => Send(s, "_SERVER_TIME", NowMs.ToString(), r);
             Commands["_LOG"] = (s, a, r) => { Log("client log: " + Arg(a, 0)); Send(s, "_LOG", "OK", r); };
             Commands["_DISCONNECT"] = (s, a, r) => { Logout(s); Send(s, "_DISCONNECT", "OK", r); };

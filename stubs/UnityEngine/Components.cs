@@ -48,19 +48,16 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Texture mainTexture;
         internal Material() { }
-        public Material(Material source) { floats = new Dictionary<string, float>(source.floats); mainTexture = source.mainTexture; name = source.name; }
-        public void SetFloat(string name, float value) => floats[name] = value;
+        // Nothing is drawn, so a shader's value is not kept.
+        public void SetFloat(string name, float value) { }
     }
 
     public class Renderer : Behaviour
     {
-        public Material sharedMaterial;
         Material instance;
-        // As the engine does, the renderer's own copy of its shared material.
-        public Material material => instance ?? (instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material());
+        public Material material => instance ?? (instance = new Material());
         public Material[] materials => new[] { material };
     }
     public class SkinnedMeshRenderer : Renderer { }

@@ -15,9 +15,11 @@ namespace UnityEngine
     {
         public static void Post(Action work) => Engine.posted.Enqueue(work);
         public static void Step(float deltaTime = 1f / 60f) => Engine.Step(deltaTime);
+        // Steps until done, or until the limit has passed both in game time and in real time.
         public static bool StepUntil(Func<bool> done, float seconds = 10f, float deltaTime = 1f / 60f)
         {
-            for (float t = 0; !done() && t < seconds; t += deltaTime)
+            var real = System.Diagnostics.Stopwatch.StartNew();
+            for (float t = 0; !done() && (t < seconds || real.Elapsed.TotalSeconds < seconds); t += deltaTime)
             {
                 Engine.Step(deltaTime);
                 Thread.Sleep(2);

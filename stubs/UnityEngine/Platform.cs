@@ -52,11 +52,10 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    // What the player presses: the host sets the keys, buttons, mouse position and touches.
+    // What the player presses: the host sets the keys, buttons and touches.
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> held = new Dictionary<KeyCode, int>();
-        public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount => touches.Length;
 
@@ -77,7 +76,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             held.Clear();
-            mousePosition = Vector3.zero;
             touches = new Touch[0];
         }
     }

@@ -57,9 +57,8 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public Graphic targetGraphic;
         public Animator animator => GetComponent<Animator>();
-        public Image image => targetGraphic as Image ?? GetComponent<Image>();
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable { }
@@ -70,8 +69,8 @@ namespace UnityEngine.EventSystems
     public class EventSystem : Behaviour
     {
         public static EventSystem current { get; set; } = new EventSystem();
-        public bool pointerOverGameObject;   // set by the host: the pointer is over UI
-        public bool IsPointerOverGameObject(int pointerId) => pointerOverGameObject;
+        // Nothing is drawn, so no pointer is ever over UI.
+        public bool IsPointerOverGameObject(int pointerId) => false;
     }
 
     public class PointerEventData

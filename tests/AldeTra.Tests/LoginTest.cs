@@ -1,6 +1,9 @@
 // The login jobs through the login screen (TestLoginUI, FacebookLogin), Core, MainController and
-// MossBA against the server stand-in: register, auto-login, the register errors, a wrong password
-// and Facebook sign-in with no linked account.
+// MossBA against the server stand-in: register, auto-login, a guest, the register errors, a wrong
+// password, Facebook sign-in, the language switch, and FileManager's image download.
+using System;
+using System.Net;
+using System.Net.Sockets;
 using AldeTra;
 using Facebook.Unity;
 using GameServer;
@@ -44,6 +47,33 @@ public class LoginTest
                 Assert.True(second.Until(() => Menu("Bia")));
                 Assert.Single(first.server.Accounts);
             }
+        }
+    }
+
+    [Fact]
+    public void AGuestReachesTheMenuWithTheGuestAccount()
+    {
+        using (Game game = new Game())
+        {
+            game.Boot();
+            Core.main.helper.profile.ConnectGuest();
+            Assert.True(game.Until(() => Menu("Guest1")));
+            lock (game.server.Sync)
+                Assert.Equal(Core.main.player.id, Assert.Single(game.server.Accounts).id);
+        }
+    }
+
+    [Fact]
+    public void ALanguageSwitchRestartsAndLogsTheSavedNameBackIn()
+    {
+        using (Game game = new Game())
+        {
+            game.Register("Lia");
+            UIManager menu = UIManager.manager;
+            Core.UpdateLanguageAndRestart("pt");
+            Assert.True(game.Until(() => UIManager.manager != menu && Menu("Lia")));
+            Assert.Equal("pt", PlayerPrefs.GetString("Language"));
+            Assert.Equal("pt", Core.Language);
         }
     }
 
@@ -100,6 +130,58 @@ public class LoginTest
             login.LoginFacebook();
             Assert.True(game.Until(() => login.txt_error.text == "Facebook doesn't have any account synced"));
             Assert.True(UIManager.manager == null);
+        }
+    }
+
+    [Fact]
+    public void FacebookSignInToALinkedAccountReachesItsMenu()
+    {
+        using (Game game = new Game())
+        {
+            lock (game.server.Sync)
+                game.server.CreateAccount("Duda", "Duda@Duda", Server.Md5("a"), 4242);
+            TestLoginUI login = game.Boot();
+            FB.SignInNextLogin("4242", "token");
+            login.LoginFacebook();
+            Assert.True(game.Until(() => Menu("Duda")));
+        }
+    }
+
+    [Fact]
+    public void AnImageDownloadsAsATextureAndAMissingOneAsNull()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        byte[] png = { 137, 80, 78, 71, 1, 2, 3 };
+        using (HttpListener http = new HttpListener())
+        using (Game game = new Game())
+        {
+            http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            http.Start();
+            http.BeginGetContext(Serve, null);
+            void Serve(IAsyncResult ar)
+            {
+                HttpListenerContext c = http.EndGetContext(ar);
+                if (c.Request.Url.AbsolutePath == "/icon.png")
+                    c.Response.OutputStream.Write(png, 0, png.Length);
+                else
+                    c.Response.StatusCode = 404;
+                c.Response.Close();
+                http.BeginGetContext(Serve, null);
+            }
+            game.Boot();
+            string url = "http://127.0.0.1:" + port + "/icon.png", missing = "http://127.0.0.1:" + port + "/none.png";
+            Texture2D icon = null, none = new Texture2D(1, 1);
+            string iconUrl = null, noneUrl = null;
+            Core.file.DownloadImage(url, null, (u, t) => { iconUrl = u; icon = t; });
+            Core.file.DownloadImage(missing, null, (u, t) => { noneUrl = u; none = t; });
+            Assert.True(game.Until(() => iconUrl != null && noneUrl != null));
+            Assert.Equal(url, iconUrl);
+            Assert.Equal(png, icon.bytes);
+            Assert.Equal(missing, noneUrl);
+            Assert.Null(none);
         }
     }
 }

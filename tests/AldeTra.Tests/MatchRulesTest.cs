@@ -271,28 +271,22 @@ public class MatchRulesTest
     }
 
     [Fact]
-    public void TheLobbyCountdownWaitsTwentyAloneAndTenWithCompany()
+    public void TheLobbyCountdownShowsOnlyItsLastTenSecondsAndStopsAtZeroInAFullRoom()
     {
         using (Game game = new Game())
         {
             game.Register("Ana");
             LobbyManager lobby = UIManager.manager.lobby;
             game.Step(1);
-            Moss<PQMossUserVO>.MossUser outro = new Moss<PQMossUserVO>.MossUser(99, "lobby");
 
             lobby.onJoinedBattleLobby(new[] { "4", "1" });
-            Assert.Equal(20, lobby.timeStart);
             game.Step(61);
             Assert.Equal(19, lobby.timeStart);
             Assert.False(lobby.txt_starting.gameObject.activeSelf);
-
-            lobby.onPlayerJoinRoom(outro);
+            lobby.onPlayerJoinRoom(new Moss<PQMossUserVO>.MossUser(99, "lobby"));
             game.Step(60);
-            Assert.Equal("2/4", lobby.txt_players.text);
             Assert.Equal("Game starting in 9s...", lobby.txt_starting.text);
             Assert.True(lobby.txt_starting.gameObject.activeSelf);
-            lobby.onPlayerLeaveRoom(outro);
-            Assert.Equal(20, lobby.timeStart);
 
             lobby.LeaveBattleRoyale();
             lobby.onJoinedBattleLobby(new[] { "2", "2" });

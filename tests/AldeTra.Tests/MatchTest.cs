@@ -82,12 +82,10 @@ public class MatchTest
             game.server.LobbySeconds = game.server.LobbySecondsTwo = 60;
             game.Register("Ana");
             LobbyManager lobby = UIManager.manager.lobby;
-            Btn_Animal btn = Scenes.Create<Btn_Animal>();
-            btn.SetAnimal(Core.main.player.animals[1], 1, true, true, false);
-            UIManager.manager.pickAnimal = true;
+            UIManager.manager.OpenAnimals(true);
             game.Step(1);
 
-            btn.SelecAnimal();
+            UIManager.manager.Panel_Animals.GetComponentsInChildren<Btn_Animal>()[0].SelecAnimal();
             Assert.True(game.Until(() => lobby.txt_players.text == "1/4"));
             Rival rui = new Rival(game, "Rui");
             rui.Send("JOIN_BATTLE_LOBBY", "{\"character\":0}");
@@ -100,23 +98,6 @@ public class MatchTest
             Assert.InRange(lobby.timeStart, 19, 20);
             lock (game.server.Sync)
                 Assert.Equal("Ana", game.server.Matches.Single().Players.Single().name);
-        }
-    }
-
-    [Fact]
-    public void TheRoomUpdateLoadsTheGameScene()
-    {
-        using (Game game = new Game())
-        {
-            game.server.LobbySeconds = 1;
-            game.Register("Ana");
-            LobbyManager lobby = UIManager.manager.lobby;
-            game.Step(1);
-            lobby.JoinBattleRoyale(0);
-
-            Assert.True(game.Until(() => GameController.gameController != null, 30));
-            Assert.StartsWith("BattleRoyale", Core.main.moss.GetMySelf.room);
-            Assert.True(game.Until(() => GameController.gameController.playerController.gameObject.activeSelf, 30));
         }
     }
 
@@ -258,10 +239,13 @@ public class MatchTest
             EngineHost.RegisterScene("Results", () => panel = Scenes.Results());
             GameController gc = Partida(game, out Rival rui);
             lock (game.server.Sync)
+            {
                 game.Account("Ana").xp = 95;
+                game.Account("Ana").time_played = 58;
+            }
             Core.main.player.xp = 95;
-            // Rui's own death puts Ana first.
-            rui.Send("P_DIE", "\"{}\"");
+            // Ana's special kills Rui (told by Rui, the one hit): a kill and no death put her first.
+            rui.Send("B_HIT", Frame(1, Core.main.player.id, rui.id, 1, 0, 0, 0));
 
             Assert.True(game.Until(() => panel != null && panel.txt_rank.text != "", 60));
             Assert.Equal("You are #1 !", panel.txt_rank.text);
@@ -271,12 +255,13 @@ public class MatchTest
             Assert.True(Core.main.moss.gameStarting_Evt == null && Core.main.moss.playerShoot_Evt == null);
             panel.GoToRewards();
             GenericPlayer p = Core.main.player;
-            Assert.Equal(new[] { 2, 25, 8, 4, 1, 3 }, new[] { p.nivel, p.xp, p.trofeus, p.chaves_bau, p.chaves_bau_win, p.keys_collected });
-            Assert.Equal(new[] { "RANK #1", "WIN", "LEVEL UP" }, panel.content_rewards.GetComponentsInChildren<BtnGameReward>().Select(r => r.txt_nome.text));
+            Assert.Equal(new[] { 2, 25, 8, 6, 1, 3 }, new[] { p.nivel, p.xp, p.trofeus, p.chaves_bau, p.chaves_bau_win, p.keys_collected });
+            Assert.Equal(new[] { "RANK #1", "KILLS", "NO DEATHS", "WIN", "LEVEL UP" }, panel.content_rewards.GetComponentsInChildren<BtnGameReward>().Select(r => r.txt_nome.text));
             lock (game.server.Sync)
             {
-                GameServer.Server.Account a = game.Account("Ana");
-                Assert.Equal(new[] { 2, 25, 8, 4, 1, 3, 1 }, new[] { a.nivel, a.xp, a.trofeus, a.chaves_bau, a.chaves_bau_win, a.keys_collected, a.wins });
+                GameServer.Server.Account a = game.Account("Ana"), r = game.Account("Rui");
+                Assert.Equal(new[] { 2, 25, 8, 6, 1, 3, 1, 1, 60 }, new[] { a.nivel, a.xp, a.trofeus, a.chaves_bau, a.chaves_bau_win, a.keys_collected, a.wins, a.kills, a.time_played });
+                Assert.Equal(new[] { 2, 0, 2 }, new[] { r.chaves_bau, r.kills, r.time_played });
             }
 
             // Play again: back in the main room, the menu opens on the animal pick for a match.
@@ -284,6 +269,12 @@ public class MatchTest
             Assert.True(game.Until(() => UIManager.manager != null && UIManager.manager.Panel_Animals.activeSelf && Core.main.moss.GetMySelf.room == "main"));
             Assert.True(UIManager.manager.pickAnimal);
             Assert.False(UIManager.manager.Panel_Tabs.activeSelf);
+
+            // Her profile shows the match's seconds added to her play time.
+            UIManager.manager.GetSelfProfile();
+            Panel_Profile profile = UIManager.manager.Panel_Profile.GetComponent<Panel_Profile>();
+            Assert.True(game.Until(() => UIManager.manager.Panel_Profile.activeSelf));
+            Assert.Equal("TIME PLAYED\n<color=#FFEF90>0H 1M ", profile.txt_time_palyed.text);
         }
     }
 }

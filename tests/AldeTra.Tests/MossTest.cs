@@ -157,6 +157,27 @@ public class MossCallsTest
     }
 
     [Fact]
+    public void AClientBelowTheLowestVersionIsRefusedAndClosed()
+    {
+        using (Game game = new Game())
+        {
+            game.server.Seed.lowestVersion = 3;
+            Moss<PQMossUserVO> old = new Moss<PQMossUserVO>(), current = new Moss<PQMossUserVO>();
+            bool refused = false, closed = false, wrong = false;
+            old.versionValidationError += () => refused = true;
+            old.closeEvent += () => closed = true;
+            current.versionValidationError += () => wrong = true;
+            old.Connect("127.0.0.1", game.server.Port, appVersion: 2);
+            current.Connect("127.0.0.1", game.server.Port, appVersion: 3);
+            Assert.True(game.Until(() => refused && closed && current.GetSessionToken != null));
+            Assert.False(old.ValidVersion || old.IsConnected);
+            game.Step(20);
+            Assert.False(wrong);
+            Assert.True(current.ValidVersion && current.IsConnected);
+        }
+    }
+
+    [Fact]
     public void TransformsReachTheOthersWithTheSenderId()
     {
         using (Game game = new Game())

@@ -65,7 +65,7 @@ public class OfflineTest
             Assert.True(game.Until(() => t.i == 6 && t.oppo.alive));
             Assert.Equal("Benedict", t.oppo.nameTxt.text);
             BtnAttack atirar = t.game.canvas.GetComponentInChildren<BtnAttack>();
-            while (t.i == 6)
+            for (int tiros = 0; t.i == 6 && tiros < 10; tiros++)
             {
                 Assert.True(game.Until(() => !maya.shoot_cooldown && !maya.attacking && maya.energia >= 1));
                 atirar.OnPointerUp(null);

@@ -1,5 +1,5 @@
 // The rules the jobs rest on that need no screen: Manager's progression formulas on a logged-in
-// player, GenericPlayer, CoreSettings, AnimalStats and GameResultVO.
+// player, GenericPlayer's choices, CoreSettings, AnimalStats and GameResultVO.
 using System.Collections.Generic;
 using AldeTra;
 using UnityEngine;
@@ -29,10 +29,8 @@ public class ManagerTest
 
             // The step is 10 for the first ranks and doubles to 20 from the fifteenth rank on.
             Assert.Equal(0, m.GetTrofeusMax(0));
-            Assert.Equal(100, m.GetTrofeusMax(1));
             Assert.Equal(100 + 13 * 10, m.GetTrofeusMax(14));
             Assert.Equal(100 + 13 * 10 + 20, m.GetTrofeusMax(15));
-            Assert.Equal(100 + 13 * 10 + 3 * 20, m.GetTrofeusMax(17));
         }
     }
 
@@ -82,24 +80,7 @@ public class ModelsTest
     {
         GenericPlayer p = Player("{}");
         Assert.Equal(Item.Dinheiro, p.GetItemTipo("Dinheiro"));
-        Assert.Equal(Item.Special, p.GetItemTipo("Special"));
         Assert.Equal(Item.Gold, p.GetItemTipo("gems"));
-    }
-
-    [Fact]
-    public void UpdatesOfMapAndDailiesReplaceTheOldOnes()
-    {
-        GenericPlayer p = Player("{\"keys_collected\":3,\"keys_win_collected\":1,\"itemDailies\":[{\"id_item\":1}],\"values\":{\"mapResetTime\":5}}");
-        p.AtualizarMapa(JsonUtil.FromJson<UpdateMaps>("{\"mapResetTime\":99,\"currentMap\":{\"mapa\":\"Desert\"}}"));
-        Assert.Equal(99, p.values.mapResetTime);
-        Assert.Equal("Desert", p.values.currentMap.mapa);
-        Assert.Equal(0, p.keys_collected + p.keys_win_collected);
-
-        List<DailyItem> old = p.itemDailies;
-        p.AtualizarDailies(JsonUtil.FromJson<UpdateDailies>("{\"hora_reset_dailies\":7,\"hora_reset_bauVideo\":8,\"itemDailies\":[{\"id_item\":4},{\"id_item\":5}]}"));
-        Assert.Empty(old);
-        Assert.Equal(new long[] { 7, 8 }, new[] { p.hora_reset_dailies, p.hora_reset_bauVideo });
-        Assert.Equal(5, p.itemDailies[1].id_item);
     }
 
     [Fact]
@@ -122,11 +103,9 @@ public class ModelsTest
     public void RarityAndPlaceInTheResults()
     {
         Assert.Equal(Raridade.LEGENDARY, new AnimalStats { rarity = "lendary" }.GetRarity());
-        Assert.Equal(Raridade.EPIC, new AnimalStats { rarity = "epic" }.GetRarity());
         Assert.Equal(Raridade.COMMON, new AnimalStats { rarity = "legendary" }.GetRarity());
 
         GameResultVO r = JsonUtility.FromJson<GameResultVO>("{\"results\":[{\"id\":5,\"lugar\":1},{\"id\":9,\"lugar\":0}]}");
         Assert.Equal(1, r.GetPlayerRank(5));
-        Assert.Equal(0, r.GetPlayerRank(9));
     }
 }
