@@ -242,7 +242,7 @@ public class GameController : MonoBehaviour
         long.TryParse(args[1], out killer);
         if (killer != id && Personagem(killer) != null)
         {
-            kills[killer] = Contar(kills, killer) + 1;
+            kills[killer] = Contar(killer) + 1;
             if (Personagem(id) != null)
             {
                 Personagem(id).lastHitBy = killer;
@@ -261,19 +261,22 @@ public class GameController : MonoBehaviour
             Destroy(row.gameObject);
         }
 
-        List<CharacterBase> ordem = Personagens().OrderByDescending(p => Contar(kills, p.user.id)).ToList();
+        List<CharacterBase> ordem = Personagens().OrderByDescending(p => Contar(p.user.id)).ToList();
         for (int i = 0; i < ordem.Count; i++)
         {
             BAGameStartUser user = ordem[i].user;
-            Instantiate(prefab_rank, content_rank).GetComponent<BtnRankResults>().SetBtn((int)user.id, user.name, user.character, i, Contar(kills, user.id));
-            ordem[i].crown.SetActive(i == 0 && Contar(kills, user.id) > 0 && ordem[i].alive);
+            Instantiate(prefab_rank, content_rank).GetComponent<BtnRankResults>().SetBtn((int)user.id, user.name, user.character, i, Contar(user.id));
+            ordem[i].crown.SetActive(i == 0 && Contar(user.id) > 0 && ordem[i].alive);
         }
     }
 
-    public int Contar(Dictionary<long, int> contagem, long id)
+    /// <summary>
+    /// A player's kills, 0 before his first.
+    /// </summary>
+    public int Contar(long id)
     {
         int n;
-        contagem.TryGetValue(id, out n);
+        kills.TryGetValue(id, out n);
         return n;
     }
 
