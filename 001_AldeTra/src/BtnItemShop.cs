@@ -199,8 +199,7 @@ public class BtnItemShop : MonoBehaviour
         }
         
 
-        // With no match the inspector values stay, but i is still dereferenced below (i.tipo,
-        // i.nome), so the name must exist in the player's lists.
+        // With no match the inspector values (and tipo) stay.
         if(i != null)
         {
             item.items[0].qtd = i.qtd;
@@ -219,7 +218,7 @@ public class BtnItemShop : MonoBehaviour
             {
                 animal.SetActive(false);
 
-                if(i.tipo != "Bau")
+                if(tipo != "Bau")
                 {
                     // The TMP sprite index is the Item enum value, so the sprite asset must follow
                     // the enum order.
@@ -362,8 +361,8 @@ public class BtnItemShop : MonoBehaviour
             }
         }
         
-        // Only non-"daily0" dailies read the server's collected flag (1 = taken); this overrides
-        // the collected value set above.
+        // Only non-"daily0" dailies read the server's collected flag (1 = taken); the free
+        // "daily0" keeps the collected value set above from the chest timer.
         if(daily && i.nome != "daily0")
         {
             if (Core.main.player.itemDailies.Find(x => x.item.nome == nome).collected == 1)
@@ -376,7 +375,7 @@ public class BtnItemShop : MonoBehaviour
                 collected = false;
             }
         }
-        else
+        else if (item.nome != "daily0")
         {
             collected = false;
         }

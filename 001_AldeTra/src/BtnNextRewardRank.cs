@@ -43,6 +43,8 @@ public class BtnNextRewardRank : MonoBehaviour
             txt_qtd.text = string.Empty;
             img_icone.enabled = false;
             animal.SetActive(false);
+            img_btn.sprite = panelRewards.btns[0];
+            txt_collect.text = string.Empty;
             return;
         }
 

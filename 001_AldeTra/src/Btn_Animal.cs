@@ -23,6 +23,7 @@ public class Btn_Animal : MonoBehaviour
     public bool set;
 
     private bool training;
+    private bool mostrarBarra;
 
     public AnimalProgress animal;
 
@@ -89,6 +90,7 @@ public class Btn_Animal : MonoBehaviour
             img_fundo.color = Color.white;
             img_icon.color = Color.white;
             img_locked.gameObject.SetActive(false);
+            barra.SetActive(mostrarBarra);
             locked = false;
         }
         else
@@ -162,6 +164,7 @@ public class Btn_Animal : MonoBehaviour
 
     public void MostrarBarra(bool mostrar)
     {
+        mostrarBarra = mostrar;
         barra.SetActive(mostrar);
 
         // Locked animals never show the bar, whatever the caller asked for.

@@ -276,9 +276,8 @@ public class CharacterBase : MonoBehaviour
         {
            
             currentHealth = novaVida;
-            // Only a drop below zero counts as death; exactly 0 does not trigger the offline death
-            // and respawn here.
-            if (currentHealth < 0 )
+            // A drop to zero or below counts as death.
+            if (currentHealth <= 0 )
             {
                 currentHealth = 0;
                 if (!online)

@@ -64,6 +64,9 @@ public class LerpText : MonoBehaviour
     public void SetLerp(int valorAtual, int valorFinal, int valorMax, float time)
     {
         this.nextValorMax = 0;
+        this.prevValorMax = 0;
+        this.startZero = false;
+        aumentou = false;
 
         this.valorAtual = valorAtual;
         this.valorFinal = valorFinal;

@@ -131,8 +131,8 @@ public class OpponentController : CharacterBase
 
     private void RespawnBot()
     {
-        // Range(int, int) excludes its upper bound, so the last spawn point is never chosen here.
-        OnRespawn_Handler(playerID, UnityEngine.Random.Range(0, GameController.gameController.mapa.spawnPoints.Length - 1).ToString());
+        // Range(int, int) excludes its upper bound, so any spawn point can be chosen.
+        OnRespawn_Handler(playerID, UnityEngine.Random.Range(0, GameController.gameController.mapa.spawnPoints.Length).ToString());
     }
 
     public override void OnRespawn_Handler(long playerID, string spawnPoint)
@@ -306,7 +306,7 @@ public class OpponentController : CharacterBase
         if (_isLerping)
         {
             timeSinceStarted = Time.time - _timeStartedLerping;
-            // percentageComplete is worked out here but the movement below does not use it.
+            // percentageComplete eases a turn on the spot; the movement below does not use it.
             percentageComplete = timeSinceStarted / (movementStep*speed_buff);
 
             relativePos = _endPosition - _startPosition;
@@ -316,7 +316,7 @@ public class OpponentController : CharacterBase
             // Any movement instead snaps the character to face its direction of travel.
             if(relativePos == Vector3.zero)
             {
-                transform.rotation = Quaternion.Lerp(_startRotation, Quaternion.Euler(_endEulerRotation), Time.fixedDeltaTime);
+                transform.rotation = Quaternion.Lerp(_startRotation, Quaternion.Euler(_endEulerRotation), percentageComplete);
             }
             else
             {
@@ -325,7 +325,7 @@ public class OpponentController : CharacterBase
                 transform.position = Vector3.MoveTowards(transform.position, _endPosition, Time.fixedDeltaTime * lerp_step * speed_buff);
             }
             
-            if (transform.position == _endPosition)
+            if (transform.position == _endPosition && (relativePos != Vector3.zero || percentageComplete >= 1))
             {
                 _isLerping = false;
             }

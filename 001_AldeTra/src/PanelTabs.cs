@@ -94,14 +94,17 @@ public class PanelTabs : MonoBehaviour
             x_anterior = Mathf.Lerp(x_anterior, size_normal, Time.fixedDeltaTime * 10);
 
             btns[selec].image.rectTransform.sizeDelta = new Vector2(x_atual, btns[selec].image.rectTransform.rect.size.y);
-            btns[anterior].image.rectTransform.sizeDelta = new Vector2(x_anterior, btns[anterior].image.rectTransform.rect.size.y);
+            if (anterior != selec)
+                btns[anterior].image.rectTransform.sizeDelta = new Vector2(x_anterior, btns[anterior].image.rectTransform.rect.size.y);
 
             yield return new WaitForFixedUpdate();
         }
        
-        // Snap both widths to their exact sizes, since the loop can exit before either lands.
+        // Snap both widths to their exact sizes, since the loop can exit before either lands. The
+        // same tab clicked again keeps its selected width.
         btns[selec].image.rectTransform.sizeDelta = new Vector2(size_selec, btns[selec].image.rectTransform.rect.size.y);
-        btns[anterior].image.rectTransform.sizeDelta = new Vector2(size_normal, btns[anterior].image.rectTransform.rect.size.y);
+        if (anterior != selec)
+            btns[anterior].image.rectTransform.sizeDelta = new Vector2(size_normal, btns[anterior].image.rectTransform.rect.size.y);
 
     }
 }

@@ -583,10 +583,10 @@ public class PlayerController : CharacterBase {
     {
         transform.position += dir;
 
-        if (!attacking)
+        if (!attacking && dir != Vector3.zero)
         {
             // While attacking, the player keeps facing the attack direction instead of the
-            // direction of movement.
+            // direction of movement; standing still keeps the facing.
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(dir), Time.fixedDeltaTime * 20);
         }
     }

@@ -78,6 +78,7 @@ public class SkinBtn : MonoBehaviour {
                 }
                 
                 Core.main.player.animals[skin.id_animal].skins.Add(skin.id_skin);
+                comprada = true;
             } else {
                 UIManager.manager.CriarNotification("<color=#ff0000>Insufficient funds.");
             }

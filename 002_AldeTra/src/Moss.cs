@@ -18,7 +18,7 @@ namespace AldeTra
         protected string _sessionToken = null;
 
         private Dictionary<int, Action<object[]>> _reqCallback = new Dictionary<int, Action<object[]>>();
-        private Regex _commandsPat = new Regex("connect|waiting|disconnect|updateStatus|getUser|getUsers|getUsersCount|invoke|invokeOnRoom|invokeOnAll|setTimeOut|ping|pong|randomPlayer|setData|log");
+        private Regex _commandsPat = new Regex("^(connect|waiting|disconnect|updateStatus|getUser|getUsers|getUsersCount|invoke|invokeOnRoom|invokeOnAll|setTimeOut|ping|pong|randomPlayer|setData|log)$");
         private Regex _processPat = new Regex(@"^#MOSS#<!(.+)!>#<!(.+)?!>#<!(.+)?!>#<!(.+)?!>#$");
         private int _request = 1;
         private int heartbeatsMissed = 0;
@@ -82,6 +82,9 @@ namespace AldeTra
         private bool heartBeating = false;
         private string lastPositionMsg = string.Empty;
 
+        // "wss://" sends the login and every message over TLS
+        public string serverScheme = "ws://";
+
         private Timer heartbeatTimer = null;
 
         /// <summary>
@@ -128,7 +131,7 @@ namespace AldeTra
             if (!ValidConfigurationData(_configData))
                 return;
 
-            Uri uri = new Uri("ws://" + _configData.host + ":" + _configData.port);
+            Uri uri = new Uri(serverScheme + _configData.host + ":" + _configData.port);
 
             PrintToConsole("Connecting to: " + uri.AbsoluteUri);
 
@@ -404,7 +407,7 @@ namespace AldeTra
             if (search != null)
             {
                 foreach (string key in search.Keys)
-                    searchValues += key + "," + search[key];
+                    searchValues += (searchValues.Length > 0 ? "," : "") + key + "," + search[key];
             }
             _SendMessage(MossCommand.GET_USERS, callback, !String.IsNullOrEmpty(room) ? room : _user.room, limit.ToString(), page.ToString(), available.ToString(), searchValues);
         }
@@ -501,7 +504,7 @@ namespace AldeTra
         {
             int requestNum;
             if (Int32.TryParse(request, out requestNum))
-                _reqCallback[requestNum] = null;
+                _reqCallback.Remove(requestNum);
         }
         private void ReqCallback(string request, object[] args = null)
         {
@@ -570,6 +573,7 @@ namespace AldeTra
                     // tell user, forward
                     messageEvent?.Invoke(action, info, user);
                     ReqCallback(request, new object[] { info });
+                    RemoveReqCallback(request);
 
                 }
                 else

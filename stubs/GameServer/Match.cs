@@ -208,7 +208,7 @@ namespace GameServer
             hit.health -= damage;
             hit.unhit = 0;
             SendRoom(m.Room, "B_HIT", Framed(string.Join(" ", v), hit.health, damage, v[3]), shooter.Session);
-            if (hit.health < 0)
+            if (hit.health <= 0)
                 Die(m, hit, shooterId);
         }
 

@@ -63,7 +63,7 @@ namespace GameServer
             Commands["_INVOKE_ON_ALL"] = (s, a, r) => Invoke(s, "_INVOKE_ON_ALL", Users("").Where(o => o != s), Arg(a, 0), Arg(a, 1), r);
         }
 
-        /// <summary>_GET_USERS room, limit (0 = all), page (from 0), availability (1 available, 0 not, else any), search "key,value" on the user's data.</summary>
+        /// <summary>_GET_USERS room, limit (0 = all), page (from 0), availability (1 available, 0 not, else any), search "key,value,key,value…" on the user's data (every pair must match).</summary>
         void GetUsers(Session s, string[] a, string r)
         {
             int limit, page, available;
@@ -73,7 +73,7 @@ namespace GameServer
                 available = -1;
             string[] search = Arg(a, 4).Split(',');
             IEnumerable<Session> users = Users(Arg(a, 0)).Where(o => (available != 0 && available != 1 || o.Available == (available == 1))
-                && (search.Length < 2 || DataOf(o).TryGetValue(search[0], out string v) && v == search[1]));
+                && Enumerable.Range(0, search.Length / 2).All(i => DataOf(o).TryGetValue(search[2 * i], out string v) && v == search[2 * i + 1]));
             if (limit > 0)
                 users = users.Skip(page * limit).Take(limit);
             string info = string.Join("&!", users.Select(UserJson));

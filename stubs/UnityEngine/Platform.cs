@@ -106,7 +106,7 @@ namespace UnityEngine
     }
 
     // The Android layout jar:file://{dataPath}!/assets/{path} reads {dataPath}/StreamingAssets/{path}; http(s) goes through HttpClient.
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient();
         volatile bool done;
@@ -141,6 +141,7 @@ namespace UnityEngine
         public bool isDone => done;
         public string error => err;
         public string text => data == null ? "" : Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
+        public void Dispose() { data = null; }
     }
 
     public class TextAsset : Object

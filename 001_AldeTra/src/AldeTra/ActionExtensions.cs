@@ -41,11 +41,12 @@ namespace AldeTra
 
         /// <summary>
         /// System.Timers runs the action on a thread-pool thread, not Unity's main thread, so the
-        /// action must not touch Unity objects. delay is in milliseconds.
+        /// action must not touch Unity objects. delay is in milliseconds. The timer fires once.
         /// </summary>
         public static void InvokeLater(this Action action, int delay)
         {
             Timer timer = new Timer(delay);
+            timer.AutoReset = false;
             timer.Elapsed += (sender, e) =>
             {
                 action();
@@ -57,6 +58,7 @@ namespace AldeTra
         public static void InvokeLater<T>(this Action<T> action, int delay, T args)
         {
             Timer timer = new Timer(delay);
+            timer.AutoReset = false;
             timer.Elapsed += (sender, e) =>
             {
                 action(args);

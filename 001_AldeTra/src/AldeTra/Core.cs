@@ -151,11 +151,8 @@ namespace AldeTra
                         Log.doLog("Load Setting from File");
                     }
 
-                    //load data for connection with CMS
+                    //load data for connection with CMS; main init starts on the content stage
                     file.LoadJsonFiles(_language, settings.JsonsFolder);
-                    // StartMoss also runs in the content branch, so main.Init is called on both
-                    // stages and OnMainControllerInitialized is subscribed twice.
-                    StartCoroutine(StartMoss());
                 }
                 else
                 {
@@ -184,7 +181,6 @@ namespace AldeTra
             Cursor.visible = settings.MouseVisibility;
 
 
-            // Unsubscribing here makes the handler fire once per subscription.
             main.InitializedEvent -= OnMainControllerInitialized;
         }
 

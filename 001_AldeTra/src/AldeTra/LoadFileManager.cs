@@ -63,6 +63,7 @@ namespace AldeTra
         /// </summary>
         private int _nToLoad;
         private int _nLoaded;
+        private bool _loadFailed;
 
         // Local folders
         private string _dataFolder = "data/";
@@ -90,6 +91,7 @@ namespace AldeTra
         {
             _nToLoad = 1;
             _nLoaded = 0;
+            _loadFailed = false;
             _jsonsCache = new Dictionary<string, string>();
             _coreLoad = true;
             // This clears the cache first, so settings.json is always fetched again rather than
@@ -103,7 +105,9 @@ namespace AldeTra
             _remote_jsons_folder = remoteDataFolder;
             _coreLoad = false;
             _nLoaded = 0;
-            _nToLoad = 12;
+            _loadFailed = false;
+            // only the localization file is requested
+            _nToLoad = 1;
             var langFolder = _dataFolder + lang + "/";
             //Localization files
             Localizations(langFolder);
@@ -155,9 +159,9 @@ namespace AldeTra
 
         #region LOAD JSONS
         /// <summary>
-        /// The coroutine runs only while _behaviour is alive. On a non-URL folder or a download
-        /// error it still caches an empty string and counts the file as loaded, so the batch can
-        /// complete with empty text.
+        /// The coroutine runs only while _behaviour is alive. On a non-URL folder it still caches
+        /// an empty string and counts the file as loaded; a download error caches an empty string
+        /// and the batch completes with success false.
         /// </summary>
         public IEnumerator LoadJsonWeb(string fileFolder, string fileName)
         {
@@ -167,15 +171,17 @@ namespace AldeTra
             { //string is a url
                 WWW download = new WWW(fileFolder + fileName);
 
-                // The error is checked before the download finishes, so later errors are not
-                // caught here and the loop waits regardless.
-                if (string.IsNullOrEmpty(download.error))   //no errors
-                    while (!download.isDone)
-                        yield return null;
-                else
-                    Log.doLog("download error: " + download.error);
+                while (!download.isDone)
+                    yield return null;
 
-                fileText = download.text;
+                if (string.IsNullOrEmpty(download.error))   //no errors
+                    fileText = download.text;
+                else
+                {
+                    Log.doLog("download error: " + download.error);
+                    _loadFailed = true;
+                }
+                download.Dispose();
             }
             else
                 Log.doLog("FileManager: " + fileFolder + fileName + " is not a valid URL");
@@ -194,12 +200,12 @@ namespace AldeTra
                     // _coreLoad is reset after the callback, so listeners see true exactly once. A
                     // listener that starts the next batch inside the callback has that batch's
                     // flag set to false again here.
-                    LoadedEvent(true, _coreLoad);
+                    LoadedEvent(!_loadFailed, _coreLoad);
                     _coreLoad = false;
                 }
                 else
                 {
-                    LoadedEvent(true, _coreLoad);
+                    LoadedEvent(!_loadFailed, _coreLoad);
                 }
             }
         }
@@ -279,9 +285,7 @@ namespace AldeTra
                     // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
                     case BestHTTP.HTTPRequestStates.Error:
                         Log.doLogWarning("Request Finished with Error! " + (req.Exception != null ? (req.Exception.Message + "\n" + req.Exception.StackTrace) : "No Exception"));
-                        // Unlike the other failure paths, this passes an empty string instead of
-                        // the request url, so callers cannot match an error to its request by key.
-                        callback(string.Empty, null);
+                        callback(req.Tag as string, null);
                         break;
 
                     // The request aborted, initiated by the user.

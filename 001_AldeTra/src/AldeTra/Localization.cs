@@ -52,9 +52,10 @@ namespace AldeTra
 
                     _dict = new Dictionary<string, string>();
                     // Later lines overwrite earlier ones, so translated lines replace default ones
-                    // with the same id. If texts is null (empty or unparsed file) this throws.
-                    foreach (var line in texts)
-                        _dict[line.id] = line.text;
+                    // with the same id. A file with no texts leaves the dictionary empty.
+                    if (texts != null)
+                        foreach (var line in texts)
+                            _dict[line.id] = line.text;
                 }
                 
             }

@@ -120,6 +120,7 @@ namespace AldeTra
         /// </summary>
         void MossInit()
         {
+            moss.serverScheme = Core.settings.ServerScheme();
             moss.Connect(Core.settings.ServerIP, Core.settings.ServerPort, Core.settings.Sockets.KeepAliveTime,
                     Core.settings.Sockets.KeepAliveTimeLocal);
 

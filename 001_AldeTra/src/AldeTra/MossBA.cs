@@ -238,7 +238,7 @@ namespace AldeTra
                 passHash = password;
             }
             var responsePassword = SecurityUtil.CalculateMD5Hash(GetSessionToken + passHash);
-            Login(null, "main", room, username, responsePassword, "", new UserRegisterVO { method = UserLoginVO.REGISTER, name = username, email = email, password = SecurityUtil.CalculateMD5Hash(password), id_country = id_country.ToString(), club_name = username });
+            Login(null, "main", room, username, responsePassword, "", new UserRegisterVO { method = UserLoginVO.REGISTER, name = username, email = email, password = passHash, id_country = id_country.ToString(), club_name = username });
             Debug.Log("register");
         }
 
