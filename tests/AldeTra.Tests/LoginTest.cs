@@ -1,7 +1,9 @@
 // The login jobs through the login screen (TestLoginUI, FacebookLogin), Core, MainController and
 // MossBA against the server stand-in: register, auto-login, a guest, the register errors, a wrong
-// password, Facebook sign-in, the language switch, and FileManager's image download.
+// password, Facebook sign-in, the language switch and the texts, and FileManager's image download.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using AldeTra;
@@ -29,6 +31,11 @@ public class LoginTest
             Assert.Equal("Ana@Ana", account.email);
             Assert.Equal(Server.Md5("a"), account.password);
             Assert.Equal("Ana", PlayerPrefs.GetString("name"));
+
+            // The boot loaded the texts, then started main once.
+            Assert.True(Core.IsSet);
+            Assert.Equal("Server error", Core.locale["server_error"]);
+            Assert.Single(Core.main.moss.userLogin_Evt.GetInvocationList());
         }
     }
 
@@ -74,6 +81,36 @@ public class LoginTest
             Assert.True(game.Until(() => UIManager.manager != menu && Menu("Lia")));
             Assert.Equal("pt", PlayerPrefs.GetString("Language"));
             Assert.Equal("pt", Core.Language);
+        }
+    }
+
+    [Fact]
+    public void ALanguageWithNoTextsStartsWithoutThemAndAMissingOneFailsToLoad()
+    {
+        string folder = Path.Combine(Application.dataPath, "StreamingAssets", "data", "vazio");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "localization.json"), "");
+        try
+        {
+            using (Game game = new Game())
+            {
+                PlayerPrefs.SetString("Language", "vazio");
+                game.Boot();
+                Assert.Equal("???", Core.locale["server_error"]);
+
+                // Settings load, then a language with no file fails.
+                List<bool> loads = new List<bool>();
+                FileManager files = new FileManager(Core.Instance);
+                files.LoadedEvent += (success, core) => loads.Add(success);
+                files.Init("en");
+                files.LoadJsonFiles("xx", "");
+                Assert.True(game.Until(() => loads.Count == 2));
+                Assert.Equal(new[] { true, false }, loads);
+            }
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
         }
     }
 

@@ -40,6 +40,7 @@ public class MatchRulesTest
     static T Entrar<T>(T c, long id, Vector3 pos) where T : CharacterBase
     {
         c.online = false;
+        c.id_offline = id;
         c.transform.position = pos;
         c.Init(new BAGameStartUser(id, "Maya", 0, 0, 0, 1000, 190, 3, 7, 1100, 20, 8, 25, 35, 1), false);
         c.gameObject.SetActive(true);
@@ -116,6 +117,11 @@ public class MatchRulesTest
             // Rui's bullet on the local player.
             Bala(rui, longe).Player(ana.GetComponent<Collider>());
             Assert.Equal(new[] { 810, 2 }, new[] { ana.currentHealth, (int)ana.lastHitBy });
+
+            // A hit that takes the last of the health is a death.
+            rui.currentHealth = 190;
+            Bala(ana, longe).Player(alvo);
+            Assert.False(rui.alive);
         }
     }
 

@@ -38,9 +38,9 @@ public class Rival : Moss<PQMossUserVO>
         _SendMessage(command, null, info);
     }
 
-    public void Move(int x, int z)
+    public void Move(int x, int z, int yaw = 90)
     {
-        SendTransform(x.ToString(), "0", z.ToString(), "0", "90", "0", "0");
+        SendTransform(x.ToString(), "0", z.ToString(), "0", yaw.ToString(), "0", "0");
     }
 
     public string Last(string action)
@@ -127,6 +127,9 @@ public class MatchTest
             Assert.True(game.Until(() => rui.moves.Count > 0 && int.Parse(rui.moves.Last()[1]) > start.x * 1000 + 1000));
             rui.Move(4000, -2000);
             Assert.True(game.Until(() => Vector3.Distance(oponente.transform.position, new Vector3(4, 0, -2)) < 0.01f));
+            // Turning on the spot reaches the new yaw.
+            rui.Move(4000, -2000, 180);
+            Assert.True(game.Until(() => Mathf.Abs(oponente.transform.rotation.eulerAngles.y - 180) < 0.5f));
         }
     }
 

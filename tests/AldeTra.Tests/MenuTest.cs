@@ -92,6 +92,13 @@ public class MenuTest
             Assert.Equal("<color=#ff0000>Insufficient funds.", Note());
             game.Step(10);
             Assert.Equal(90, game.Account("Diaria").gems);
+
+            // A button for an item the server no longer lists keeps what it showed.
+            BtnItemShop gold = UI.Panel_Shop.GetComponentsInChildren<BtnItemShop>(true).First(b => b.nome == "gold2");
+            string custo = gold.txt_custo.text, qtd = gold.txt_qtd.text;
+            gold.nome = "gold9";
+            gold.SetItem();
+            Assert.Equal(new[] { custo, qtd }, new[] { gold.txt_custo.text, gold.txt_qtd.text });
         }
     }
 
@@ -182,7 +189,10 @@ public class MenuTest
             skins[2].Click();   // 800 coins
             Assert.Equal("<color=#ff0000>Insufficient funds.", Note());
             skins[1].Click();   // 50 gems
+            skins[1].Click();   // a second tap before the answer selects it: one purchase
             Assert.True(game.Until(() => Note() == "<color=#00ff00>Skin purchased!"));
+            Assert.Equal(50, Core.main.player.gems);
+            Assert.Single(Core.main.player.animals[0].skins, 1);
             skins = a.skin_content.GetComponentsInChildren<SkinBtn>();
             Assert.True(skins[1].comprada);
             skins[1].Click();
@@ -367,6 +377,10 @@ public class MenuTest
             game.Step(60);
             Assert.Equal(200f, tabs.btns[0].image.rectTransform.sizeDelta.x, 0.01f);
             Assert.Equal(150f, tabs.btns[1].image.rectTransform.sizeDelta.x, 0.01f);
+            // The same tab clicked again keeps its width.
+            tabs.Click(0);
+            game.Step(60);
+            Assert.Equal(200f, tabs.btns[0].image.rectTransform.sizeDelta.x, 0.01f);
             tabs.Click(2);
             Assert.True(UI.Panel_Animals.activeSelf && !UI.Panel_Shop.activeSelf);
             tabs.Click(1);

@@ -1,8 +1,12 @@
-// The rules the login and Moss jobs rest on: Moss's reading of frames, its request callbacks, and
-// MainController's reconnects after a server error or a disconnect.
+// The rules the login and Moss jobs rest on: Moss's reading of frames, its request callbacks,
+// MainController's reconnects after a server error or a disconnect, and TLS when IsSecure is set.
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using AldeTra;
 using GameServer;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +56,31 @@ public class MossRulesTest
             Assert.Equal("away", status[0]);
             Assert.Equal("Callbacks", ((MossBA.MossUser)Assert.Single(users)).data.name);
         }
+    }
+
+    [Fact]
+    public void WithIsSecureTheConnectionStartsWithATlsHandshake()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        using (Game game = new Game())
+        {
+            JObject settings = JObject.Parse(PlayerPrefs.GetString("Settings"));
+            settings["IsSecure"] = true;
+            settings["Sockets"]["Port_Local"] = ((IPEndPoint)listener.LocalEndpoint).Port;
+            PlayerPrefs.SetString("Settings", settings.ToString());
+            Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+            Scenes.CoreSetup();
+            Assert.True(game.Until(() => accepted.IsCompleted));
+            using (TcpClient client = accepted.Result)
+            {
+                byte[] first = new byte[2];
+                client.GetStream().ReadExactly(first);
+                // A TLS handshake record, not the websocket's upgrade request in plain text.
+                Assert.Equal(new byte[] { 22, 3 }, first);
+            }
+        }
+        listener.Stop();
     }
 
     [Fact]

@@ -24,6 +24,8 @@ public class Peer : Moss<PQMossUserVO>
     }
 
     public void Send(long to, string command, object values) => Invoke(to.ToString(), command, values);
+
+    public void Custom(string command) => Call(command);
 }
 
 public class MossCallsTest
@@ -83,6 +85,16 @@ public class MossCallsTest
             Assert.Equal(new[] { "Users", "Guest2" }, all.Select(u => u.data.name));
             Assert.Equal(2, count);
             Assert.Equal(peer.id, random.id);
+
+            // Every entry of the search is sent, so only the user matching both is found.
+            bool set = false;
+            object[] found = null;
+            Moss.SetData("team", "red");
+            peer.SetData("team", "red", r => set = true);
+            Assert.True(game.Until(() => set));
+            Moss.GetUsers("main", 0, 0, -1, new Dictionary<string, string> { ["team"] = "red", ["name"] = "Guest2" }, r => found = r);
+            Assert.True(game.Until(() => found != null));
+            Assert.Equal(peer.id, ((MossBA.MossUser)Assert.Single(found)).id);
         }
     }
 
@@ -120,6 +132,25 @@ public class MossCallsTest
             Assert.Equal("Renamed", GetUser(game, Moss, me.id).data.name);
             Moss.RemoveData("name");
             Assert.Equal("Data", GetUser(game, Moss, me.id).data.name);
+        }
+    }
+
+    [Fact]
+    public void ACustomCommandIsRefusedOnlyWhenItsWholeNameIsReserved()
+    {
+        using (Game game = new Game())
+        {
+            Peer peer = new Peer(game);
+            List<string> got = new List<string>();
+            lock (game.server.Sync)
+                foreach (string command in new[] { "log", "catalog" })
+                    game.server.Commands[command] = (s, a, r) => got.Add(command);
+            peer.Custom("log");
+            peer.Custom("catalog");
+            Assert.True(game.Until(() => { lock (game.server.Sync) return got.Count > 0; }));
+            game.Step(10);
+            lock (game.server.Sync)
+                Assert.Equal(new[] { "catalog" }, got);
         }
     }
 

@@ -1,6 +1,8 @@
 // The rules the jobs rest on that need no screen: Manager's progression formulas on a logged-in
-// player, GenericPlayer's choices, CoreSettings, AnimalStats and GameResultVO.
+// player, GenericPlayer's choices, CoreSettings, AnimalStats and GameResultVO, and InvokeLater.
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using AldeTra;
 using UnityEngine;
 using Xunit;
@@ -107,5 +109,17 @@ public class ModelsTest
 
         GameResultVO r = JsonUtility.FromJson<GameResultVO>("{\"results\":[{\"id\":5,\"lugar\":1},{\"id\":9,\"lugar\":0}]}");
         Assert.Equal(1, r.GetPlayerRank(5));
+    }
+
+    [Fact]
+    public void InvokeLaterRunsItsActionOnceWhenItThrowsOrOutlastsTheDelay()
+    {
+        int throwing = 0, slow = 0;
+        Action falha = () => { Interlocked.Increment(ref throwing); throw new InvalidOperationException(); };
+        Action<int> lenta = n => { Interlocked.Add(ref slow, n); Thread.Sleep(100); };
+        falha.InvokeLater(10);
+        lenta.InvokeLater(10, 2);
+        Thread.Sleep(400);
+        Assert.Equal(new[] { 1, 2 }, new[] { throwing, slow });
     }
 }
