@@ -375,7 +375,7 @@ public class BtnItemShop : MonoBehaviour
                 collected = false;
             }
         }
-        else if (item.nome != "daily0")
+        else if (item.nome != "daily0" || UIManager.manager.hora_bau <= 0)
         {
             collected = false;
         }
