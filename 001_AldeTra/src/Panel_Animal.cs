@@ -48,7 +48,7 @@ public class Panel_Animal : MonoBehaviour
 	public GameObject panel_stats, panel_skins, prefab_skin_btn, skin_content;
 
 	public static Panel_Animal panel_animal;
-	private int temp_i;
+	private int upgrade_pedido;
 	/// <summary>
 	/// -1 means nothing is selected. 0, 1 and 2 are health, attack and special, and 3 is the level
 	/// up. Every flow that redraws the stats resets it to -1.
@@ -299,25 +299,25 @@ public class Panel_Animal : MonoBehaviour
 				// A level up previews all three stats at the next level with the same upgrade
 				// steps.
 				if (i == 3) {
-					int h = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].vida, Core.main.player.animals[id].upgrade_vida);
-					int d = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].damage, Core.main.player.animals[id].upgrade_attack);
-					int s = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].special, Core.main.player.animals[id].upgrade_special);
-					int hp = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level + 1, Core.main.player.animalStats[id].vida, Core.main.player.animals[id].upgrade_vida);
-					int dp = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level + 1, Core.main.player.animalStats[id].damage, Core.main.player.animals[id].upgrade_attack);
-					int sp = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level + 1, Core.main.player.animalStats[id].special, Core.main.player.animals[id].upgrade_special);
-					txt_vida.text = h + " <color=#00ff00>+" + (hp - h);
-					txt_vida.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (hp - h));
-					txt_attack.text = d + " <color=#00ff00>+" + (dp - d);
-					txt_attack.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (dp - d));
-					txt_special.text = s + " <color=#00ff00>+" + (sp - s);
-					txt_special.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (sp - s));
+					int vida = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].vida, Core.main.player.animals[id].upgrade_vida);
+					int dano = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].damage, Core.main.player.animals[id].upgrade_attack);
+					int special = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].special, Core.main.player.animals[id].upgrade_special);
+					int vida_prox = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level + 1, Core.main.player.animalStats[id].vida, Core.main.player.animals[id].upgrade_vida);
+					int dano_prox = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level + 1, Core.main.player.animalStats[id].damage, Core.main.player.animals[id].upgrade_attack);
+					int special_prox = Manager.manager.GetStatAnimal(Core.main.player.animals[id].level + 1, Core.main.player.animalStats[id].special, Core.main.player.animals[id].upgrade_special);
+					txt_vida.text = vida + " <color=#00ff00>+" + (vida_prox - vida);
+					txt_vida.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (vida_prox - vida));
+					txt_attack.text = dano + " <color=#00ff00>+" + (dano_prox - dano);
+					txt_attack.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (dano_prox - dano));
+					txt_special.text = special + " <color=#00ff00>+" + (special_prox - special);
+					txt_special.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (special_prox - special));
 					if (Core.main.player.animalStats[id].damage_count > 1) {
-						txt_attack.text = d + " <color=#00ff00>+" + (dp - d) + "</color> x" + Core.main.player.animalStats[id].damage_count;
-						txt_attack.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (dp - d) + "</color> x" + Core.main.player.animalStats[id].damage_count);
+						txt_attack.text = dano + " <color=#00ff00>+" + (dano_prox - dano) + "</color> x" + Core.main.player.animalStats[id].damage_count;
+						txt_attack.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (dano_prox - dano) + "</color> x" + Core.main.player.animalStats[id].damage_count);
 					}
 					if (Core.main.player.animalStats[id].special_count > 1) {
-						txt_special.text = s + " <color=#00ff00>+" + (sp - s) + "</color> x" + Core.main.player.animalStats[id].special_count;
-						txt_special.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (sp - s) + "</color> x" + Core.main.player.animalStats[id].special_count);
+						txt_special.text = special + " <color=#00ff00>+" + (special_prox - special) + "</color> x" + Core.main.player.animalStats[id].special_count;
+						txt_special.GetComponent<LerpText>().SetSuffix(" <color=#00ff00>+" + (special_prox - special) + "</color> x" + Core.main.player.animalStats[id].special_count);
 					}
 				}
 			}
@@ -328,7 +328,7 @@ public class Panel_Animal : MonoBehaviour
 				Core.main.moss.UpgradeAnimal(i, id);
 				// The upgrade index is kept for the server callback, since CallbackUpgradeAnimal
 				// only receives the reply text.
-				temp_i = i;
+				upgrade_pedido = i;
 			}
 		}
 	}
@@ -354,7 +354,7 @@ public class Panel_Animal : MonoBehaviour
 	/// value to its new value.
 	/// </summary>
 	public void UpgradeSucess() {
-		if(temp_i  == 0) {
+		if(upgrade_pedido  == 0) {
 			Core.main.player.animals[id].upgrade_vida++;
 			// The cost was cached before the counter was incremented, so the price of the step
 			// that was just bought is the one deducted.
@@ -363,7 +363,7 @@ public class Panel_Animal : MonoBehaviour
 			// The animation starts at the previous step (upgrade - 1) and ends at the new step,
 			// now that the counter has gone up.
 			txt_vida.GetComponent<LerpText>().SetLerp(Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].vida, Core.main.player.animals[id].upgrade_vida - 1), Manager.manager.GetStatAnimal(Core.main.player.animals[id].level, Core.main.player.animalStats[id].vida, Core.main.player.animals[id].upgrade_vida), 0);
-		} if (temp_i == 1) {
+		} if (upgrade_pedido == 1) {
 			Core.main.player.animals[id].upgrade_attack++;
 			Core.main.player.currency_attack -= custo_attack;
 			AtualizarValores();
@@ -373,7 +373,7 @@ public class Panel_Animal : MonoBehaviour
 				// cleared.
 				txt_attack.GetComponent<LerpText>().SetSuffix(" x" + Core.main.player.animalStats[id].damage_count);
 			}
-		} if (temp_i == 2) {
+		} if (upgrade_pedido == 2) {
 			Core.main.player.animals[id].upgrade_special++;
 			Core.main.player.currency_special -= custo_special;
 			AtualizarValores();
@@ -381,7 +381,7 @@ public class Panel_Animal : MonoBehaviour
 			if (Core.main.player.animalStats[id].special_count > 1) {
 				txt_special.GetComponent<LerpText>().SetSuffix(" x" + Core.main.player.animalStats[id].special_count);
 			}
-		} if (temp_i == 3) {
+		} if (upgrade_pedido == 3) {
 			Core.main.player.credits -= custo_gold;
 			// The credits and tokens are deducted before the level goes up, because custo_tokens
 			// was calculated for the old level.
@@ -444,14 +444,14 @@ public class Panel_Animal : MonoBehaviour
 
 		// The default skin with index 0 is always listed first, whether or not the player owns
 		// other skins.
-		GameObject g = Instantiate(prefab_skin_btn, skin_content.transform, false);
-		g.GetComponent<SkinBtn>().SetBtn(new AnimalSkins(0, id, 0, string.Empty));
+		GameObject btn_padrao = Instantiate(prefab_skin_btn, skin_content.transform, false);
+		btn_padrao.GetComponent<SkinBtn>().SetBtn(new AnimalSkins(0, id, 0, string.Empty));
 
 		List<AnimalSkins> temp_skins = Core.main.player.animalSkins.FindAll(s => s.id_animal == id);
 		for (int i = 0; i < temp_skins.Count; i++)
 		{
-			GameObject ga = Instantiate(prefab_skin_btn, skin_content.transform, false);
-			ga.GetComponent<SkinBtn>().SetBtn(temp_skins[i]);
+			GameObject btn_skin = Instantiate(prefab_skin_btn, skin_content.transform, false);
+			btn_skin.GetComponent<SkinBtn>().SetBtn(temp_skins[i]);
 		}
 	}
 
