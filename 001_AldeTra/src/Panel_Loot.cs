@@ -96,14 +96,14 @@ public class Panel_Loot : MonoBehaviour
         {
             // Picks the chest texture by tipo: below 3 uses index 1, 3 to 5 index 2, above 5 index
             // 3, so chests needs at least four entries.
-            int rand = 0;
+            int id_chest = 0;
             if (bau.tipo < 3)
-                rand = 1;
+                id_chest = 1;
             if (bau.tipo >= 3 && bau.tipo <= 5)
-                rand = 2;
+                id_chest = 2;
             if (bau.tipo > 5)
-                rand = 3;
-            mat_chest.materials[0].mainTexture = chests[rand];
+                id_chest = 3;
+            mat_chest.materials[0].mainTexture = chests[id_chest];
             anim_chest.transform.parent.gameObject.SetActive(true);
             anim_loot.Play("Idle", 0, 0);
             anim_chest.Play("Intro", 0, 0);
@@ -159,7 +159,7 @@ public class Panel_Loot : MonoBehaviour
         Destroy(animal);
         Destroy(currency);
 
-        GameObject obj = GetPrefabItem(bau.items[id_loot]);
+        GameObject prefab = GetPrefabItem(bau.items[id_loot]);
 
         // Every kind except Tokens is shown as a currency; Dinheiro and Bau match no case below,
         // so they get labels but no model or credit.
@@ -185,7 +185,7 @@ public class Panel_Loot : MonoBehaviour
             switch (bau.items[id_loot].item)
             {
                 case Item.Vida:
-                    currency = Instantiate(obj, obj_currency.transform, false);
+                    currency = Instantiate(prefab, obj_currency.transform, false);
                     txt_name.text = "HEALTH TOKENS";
                     img_currency.sprite = UIManager.manager.playerSettings.spr_currency[0];
                     // The counter animates from the old balance to the new one before the field is
@@ -194,28 +194,28 @@ public class Panel_Loot : MonoBehaviour
                     Core.main.player.currency_vida += bau.items[id_loot].qtd;
                     break;
                 case Item.Attack:
-                    currency = Instantiate(obj, obj_currency.transform, false);
+                    currency = Instantiate(prefab, obj_currency.transform, false);
                     txt_name.text = "DAMAGE TOKENS";
                     img_currency.sprite = UIManager.manager.playerSettings.spr_currency[1];
                     txt_own_currency.GetComponent<LerpText>().SetLerp(Core.main.player.currency_attack, Core.main.player.currency_attack + bau.items[id_loot].qtd, 0.7f);
                     Core.main.player.currency_attack += bau.items[id_loot].qtd;
                     break;
                 case Item.Special:
-                    currency = Instantiate(obj, obj_currency.transform, false);
+                    currency = Instantiate(prefab, obj_currency.transform, false);
                     txt_name.text = "ABILITY TOKENS";
                     img_currency.sprite = UIManager.manager.playerSettings.spr_currency[2];
                     txt_own_currency.GetComponent<LerpText>().SetLerp(Core.main.player.currency_special, Core.main.player.currency_special + bau.items[id_loot].qtd, 0.7f);
                     Core.main.player.currency_special += bau.items[id_loot].qtd;
                     break;
                 case Item.Gold:
-                    currency = Instantiate(obj, obj_currency.transform, false);
+                    currency = Instantiate(prefab, obj_currency.transform, false);
                     txt_name.text = "COINS";
                     img_currency.sprite = UIManager.manager.playerSettings.spr_currency[3];
                     txt_own_currency.GetComponent<LerpText>().SetLerp(Core.main.player.credits, Core.main.player.credits + bau.items[id_loot].qtd, 0.7f);
                     Core.main.player.credits += bau.items[id_loot].qtd;
                     break;
                 case Item.Gems:
-                    currency = Instantiate(obj, obj_currency.transform, false);
+                    currency = Instantiate(prefab, obj_currency.transform, false);
                     txt_name.text = "GEMS";
                     img_currency.sprite = UIManager.manager.playerSettings.spr_currency[4];
                     txt_own_currency.GetComponent<LerpText>().SetLerp(Core.main.player.gems, Core.main.player.gems + bau.items[id_loot].qtd, 0.7f);
@@ -244,7 +244,7 @@ public class Panel_Loot : MonoBehaviour
             txt_type.color = UIManager.manager.playerSettings.cor_txt_rarity[(int)Core.main.player.animalStats[bau.items[id_loot].id].GetRarity()];
 
 
-            animal = Instantiate(obj, obj_animal.transform, false);
+            animal = Instantiate(prefab, obj_animal.transform, false);
             obj_animal.transform.localRotation = Quaternion.Euler(0, -180, 0);
             
             List<Renderer> rends = new List<Renderer>(animal.transform.GetComponentsInChildren<Renderer>());
