@@ -188,26 +188,26 @@ public class BtnItemShop : MonoBehaviour
     /// </summary>
     public void SetItem()
     {
-        ShopItem i;
+        ShopItem shopItem;
         if (!daily)
         {
-            i = Core.main.player.shopItems.Find(x => x.nome == nome);
+            shopItem = Core.main.player.shopItems.Find(x => x.nome == nome);
         }
         else
         {
-            i = Core.main.player.itemDailies.Find(x => x.item.nome == nome).item;
+            shopItem = Core.main.player.itemDailies.Find(x => x.item.nome == nome).item;
         }
         
 
         // With no match the inspector values (and tipo) stay.
-        if(i != null)
+        if(shopItem != null)
         {
-            item.items[0].qtd = i.qtd;
-            item.custo = i.custo;
-            item.tipoCusto = Core.main.player.GetItemTipo(i.tipo_custo);
-            item.items[0].item = Core.main.player.GetItemTipo(i.tipo);
-            item.items[0].id = i.id_token;
-            tipo = i.tipo;
+            item.items[0].qtd = shopItem.qtd;
+            item.custo = shopItem.custo;
+            item.tipoCusto = Core.main.player.GetItemTipo(shopItem.tipo_custo);
+            item.items[0].item = Core.main.player.GetItemTipo(shopItem.tipo);
+            item.items[0].id = shopItem.id_token;
+            tipo = shopItem.tipo;
         }
         
 
@@ -234,7 +234,7 @@ public class BtnItemShop : MonoBehaviour
 
                 if (daily)
                 {
-                    switch (i.tipo)
+                    switch (shopItem.tipo)
                     {
                         case "Vida":
                             icone.sprite = UIManager.manager.playerSettings.spr_shop[0];
@@ -258,15 +258,15 @@ public class BtnItemShop : MonoBehaviour
 
                         case "Bau":
                             // Chest icon by amount: 1–2 uses slot 5, 3–5 slot 6, 6 or more slot 7.
-                            if(i.qtd < 3)
+                            if(shopItem.qtd < 3)
                             {
                                 icone.sprite = UIManager.manager.playerSettings.spr_shop[5];
                             }
-                            if(i.qtd >= 3 && i.qtd <= 5)
+                            if(shopItem.qtd >= 3 && shopItem.qtd <= 5)
                             {
                                 icone.sprite = UIManager.manager.playerSettings.spr_shop[6];
                             }
-                            if(i.qtd > 5)
+                            if(shopItem.qtd > 5)
                             {
                                 icone.sprite = UIManager.manager.playerSettings.spr_shop[7];
                             }
@@ -363,7 +363,7 @@ public class BtnItemShop : MonoBehaviour
         
         // Only non-"daily0" dailies read the server's collected flag (1 = taken); the free
         // "daily0" keeps the collected value set above from the chest timer.
-        if(daily && i.nome != "daily0")
+        if(daily && shopItem.nome != "daily0")
         {
             if (Core.main.player.itemDailies.Find(x => x.item.nome == nome).collected == 1)
             {
