@@ -35,15 +35,15 @@ public class LootResult : MonoBehaviour
             currency.SetActive(true);
             animal.SetActive(false);
 
-            GameObject obj = Instantiate(prefab, currency.transform, false);
+            Instantiate(prefab, currency.transform, false);
         }
         else
         {
             currency.SetActive(false);
             animal.SetActive(true);
 
-            GameObject obj = Instantiate(prefab, animal.transform, false);
-            List<Renderer> rends = new List<Renderer>(obj.transform.GetComponentsInChildren<Renderer>());
+            GameObject modelo = Instantiate(prefab, animal.transform, false);
+            List<Renderer> rends = new List<Renderer>(modelo.transform.GetComponentsInChildren<Renderer>());
             foreach (Renderer rend in rends)
             {
                 rend.material.SetFloat("_Outline", 0.00035f);
