@@ -120,7 +120,7 @@ public class LerpText : MonoBehaviour
     {
         float t = 0f;
 
-        int temp = Mathf.RoundToInt(valorAtual);
+        int valorArredondado = Mathf.RoundToInt(valorAtual);
         if (som)
         {
             AudioManager.audio.PlayLerp();
@@ -133,10 +133,10 @@ public class LerpText : MonoBehaviour
             // loop ends once the floats become equal.
             valorAtual = Mathf.Lerp(valorAtual, valorFinal, t);
 
-            if (anim != null && Mathf.RoundToInt(valorAtual) != temp)
+            if (anim != null && Mathf.RoundToInt(valorAtual) != valorArredondado)
             {
                 anim.Play("TextLerp", 0, 0f);
-                temp = Mathf.RoundToInt(valorAtual);
+                valorArredondado = Mathf.RoundToInt(valorAtual);
             }
 
             AtualizarTexto();
