@@ -92,12 +92,12 @@ namespace AldeTra
         /// <summary>
         /// Manipulate user login request
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnUserLoginHandler(LoginResponseVO obj)
+        /// <param name="response"></param>
+        private void OnUserLoginHandler(LoginResponseVO response)
         {
             // Builds the local player from the login response before the Menu scene loads, so menu
             // scripts can read Core.main.player.
-            _player = new GenericPlayer(obj);
+            _player = new GenericPlayer(response);
 
             Core.Instance.loading.SetActive(true);
             SceneManager.LoadScene("Menu");
@@ -161,7 +161,7 @@ namespace AldeTra
         /// count drops below zero the retry state is cleared. With 5 tries that is six plain
         /// reloads before a reset.
         /// </summary>
-        void OnMossError(string arg0)
+        void OnMossError(string error)
         {
             if (!IsInvoking("ReloadLogin") && !IsInvoking("ReloadLoginAndReset"))
             {
@@ -182,7 +182,7 @@ namespace AldeTra
                     }
                 }
 
-                Log.doLog(this + " OnMossError! " + arg0);
+                Log.doLog(this + " OnMossError! " + error);
                 Log.doLogError("connection_error - server_error");
                 Log.doLog(this + " invoke reload!!");
                 this.Invoke("ReloadLogin", 2f);
