@@ -139,47 +139,47 @@ namespace AldeTra
         /// player. Any null list in the response throws here. values is shared by reference, not
         /// copied.
         /// </summary>
-        public GenericPlayer(LoginResponseVO obj)
+        public GenericPlayer(LoginResponseVO response)
         {
-            id = obj.id;
-            name = obj.name;
-            id_logo = obj.id_logo;
-            credits = obj.credits;
-            facebook = obj.facebook;
-            gems = obj.gems;
-            nivel = obj.nivel;
-            rank = obj.rank;
-            xp = obj.xp;
-            trofeus = obj.trofeus;
+            id = response.id;
+            name = response.name;
+            id_logo = response.id_logo;
+            credits = response.credits;
+            facebook = response.facebook;
+            gems = response.gems;
+            nivel = response.nivel;
+            rank = response.rank;
+            xp = response.xp;
+            trofeus = response.trofeus;
 
-            currency_vida = obj.currency_vida;
-            currency_attack = obj.currency_attack;
-            currency_special = obj.currency_special;
+            currency_vida = response.currency_vida;
+            currency_attack = response.currency_attack;
+            currency_special = response.currency_special;
 
-            chaves_bau = obj.chaves_bau;
-            chaves_bau_win = obj.chaves_bau_win;
+            chaves_bau = response.chaves_bau;
+            chaves_bau_win = response.chaves_bau_win;
 
-            hora_reset_dailies = obj.hora_reset_dailies;
-            hora_reset_bauVideo = obj.hora_reset_bauVideo;
-            hora_db = obj.hora_db;
+            hora_reset_dailies = response.hora_reset_dailies;
+            hora_reset_bauVideo = response.hora_reset_bauVideo;
+            hora_db = response.hora_db;
 
-            animals = new List<AnimalProgress>(obj.animals);
+            animals = new List<AnimalProgress>(response.animals);
 
-            animalStats = new List<AnimalStats>(obj.animalStats);
-            shopItems = new List<ShopItem>(obj.shopItems);
-            itemDailies = new List<DailyItem>(obj.itemDailies);
-            rewardsRank = new List<RankReward>(obj.rewardsRank);
-            animalSkins = new List<AnimalSkins>(obj.animalSkins);
-            collectedRewardRank = new List<int>(obj.collectedRewardRank);
+            animalStats = new List<AnimalStats>(response.animalStats);
+            shopItems = new List<ShopItem>(response.shopItems);
+            itemDailies = new List<DailyItem>(response.itemDailies);
+            rewardsRank = new List<RankReward>(response.rewardsRank);
+            animalSkins = new List<AnimalSkins>(response.animalSkins);
+            collectedRewardRank = new List<int>(response.collectedRewardRank);
 
-            keys_collected = obj.keys_collected;
+            keys_collected = response.keys_collected;
 
-            keys_win_collected = obj.keys_win_collected;
-            kills = obj.kills;
-            wins = obj.wins;
-            time_played = obj.time_played;
+            keys_win_collected = response.keys_win_collected;
+            kills = response.kills;
+            wins = response.wins;
+            time_played = response.time_played;
 
-            values = obj.values;
+            values = response.values;
         }
 
         /// <summary>
