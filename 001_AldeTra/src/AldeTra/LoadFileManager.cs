@@ -153,8 +153,7 @@ namespace AldeTra
             var random = "";
             random += UnityEngine.Random.Range(1000000, 8000000).ToString();
             random += UnityEngine.Random.Range(1000000, 8000000).ToString();
-            var url2 = url + "?p=" + random;
-            return url2;
+            return url + "?p=" + random;
         }
 
         #region LOAD JSONS
@@ -221,12 +220,12 @@ namespace AldeTra
             // Remove extension from filename
             var fileName_noext = filename.Replace(".json", string.Empty);
             var path = System.IO.Path.Combine(fileFolder, fileName_noext);
-            // Resources.Load needs a path without an extension. If the asset is missing, f is null
-            // and the next line throws.
-            TextAsset f = Resources.Load(path, typeof(TextAsset)) as TextAsset;
-            _jsonsCache[filename] = f.text;
+            // Resources.Load needs a path without an extension. If the asset is missing, textAsset
+            // is null and the next line throws.
+            TextAsset textAsset = Resources.Load(path, typeof(TextAsset)) as TextAsset;
+            _jsonsCache[filename] = textAsset.text;
             _nLoaded++;
-            return f.text;
+            return textAsset.text;
         }
 
         /// <summary>
