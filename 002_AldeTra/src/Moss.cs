@@ -340,7 +340,7 @@ namespace AldeTra
         {
             _user = new MossUser(string.IsNullOrEmpty(id) ? 0 : Convert.ToInt64(id), room, status);
 
-            _SendMessage(MossCommand.CONNECT, callback, id != null ? id.ToString() : "", room, status, username, password, JsonUtility.ToJson(loginParameters));
+            _SendMessage(MossCommand.CONNECT, callback, id != null ? id : "", room, status, username, password, JsonUtility.ToJson(loginParameters));
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace AldeTra
         public void SetDataMulti(System.Collections.IDictionary args)
         {
             foreach (string key in args.Keys)
-                SetData(key.ToString(), args[key].ToString(), null);
+                SetData(key, args[key].ToString(), null);
         }
         /// <summary>
         /// Remove user data by key
@@ -558,7 +558,7 @@ namespace AldeTra
                     return;
 
                 string action = patMatch[1];
-                string info = patMatch[3]; ;
+                string info = patMatch[3];
                 string request = patMatch[4];
 
                 MossUser user = new MossUser();
