@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using JALRINIX = AldeTra.Core;
+using AldeTra;
 
 /// <summary>
 /// Horizontal trophy track: each trophy is x_trofeu units wide, and reward buttons and rank marks
@@ -48,13 +48,13 @@ public class PanelRankRewards : MonoBehaviour
     public void SetPainel()
     {
         // rewardsRank must not be empty, since the last entry sets the track length.
-        n_premios = JALRINIX.main.player.rewardsRank.Count;
+        n_premios = Core.main.player.rewardsRank.Count;
 
         // The track runs 50 trophies past the last reward, so the last button isn't at the very
         // end.
-        max_trofeus = JALRINIX.main.player.rewardsRank[JALRINIX.main.player.rewardsRank.Count - 1].trofeus + 50;
+        max_trofeus = Core.main.player.rewardsRank[Core.main.player.rewardsRank.Count - 1].trofeus + 50;
 
-        int atual = JALRINIX.main.player.trofeus;
+        int atual = Core.main.player.trofeus;
         // Clamped so the fill and the marker stay inside the bar; the label still shows the real
         // count.
         if (atual >= max_trofeus)
@@ -77,16 +77,16 @@ public class PanelRankRewards : MonoBehaviour
         trofeus_atuais.rectTransform.anchoredPosition = new Vector2(img_barra.rectTransform.anchoredPosition.x + (float)atual / max_trofeus * img_barra.rectTransform.sizeDelta.x,
         trofeus_atuais.rectTransform.anchoredPosition.y);
         // The label shows the real trophy count even when the marker is clamped.
-        trofeus_atuais.text = "<sprite=9>" + JALRINIX.main.player.trofeus;
+        trofeus_atuais.text = "<sprite=9>" + Core.main.player.trofeus;
 
         //reward btn
         btns_reward = new List<BtnRankReward>();
-        for (int i = 0; i < JALRINIX.main.player.rewardsRank.Count; i++)
+        for (int i = 0; i < Core.main.player.rewardsRank.Count; i++)
         {
             GameObject btn = Instantiate(prefab_reward, content.transform, false);
             btn.GetComponent<RectTransform>().anchoredPosition
-            = new Vector2(img_barra.rectTransform.anchoredPosition.x + x_trofeu * JALRINIX.main.player.rewardsRank[i].trofeus, btn.GetComponent<RectTransform>().anchoredPosition.y);
-            btn.GetComponent<BtnRankReward>().SetBtn(JALRINIX.main.player.rewardsRank[i]);
+            = new Vector2(img_barra.rectTransform.anchoredPosition.x + x_trofeu * Core.main.player.rewardsRank[i].trofeus, btn.GetComponent<RectTransform>().anchoredPosition.y);
+            btn.GetComponent<BtnRankReward>().SetBtn(Core.main.player.rewardsRank[i]);
             btns_reward.Add(btn.GetComponent<BtnRankReward>());
 
         }
@@ -119,9 +119,9 @@ public class PanelRankRewards : MonoBehaviour
         if (btns_reward.Count > 0)
         {
             //atualizar lvl rewards
-            for (int i = 0; i < JALRINIX.main.player.rewardsRank.Count; i++)
+            for (int i = 0; i < Core.main.player.rewardsRank.Count; i++)
             {
-                btns_reward[i].SetBtn(JALRINIX.main.player.rewardsRank[i]);
+                btns_reward[i].SetBtn(Core.main.player.rewardsRank[i]);
             }
         }
         else
@@ -135,7 +135,7 @@ public class PanelRankRewards : MonoBehaviour
     {
         // Above 150 trophies the content is scrolled so the marker sits 400 units from the left
         // edge.
-        if (JALRINIX.main.player.trofeus > 150)
+        if (Core.main.player.trofeus > 150)
         {
             content.GetComponent<RectTransform>().anchoredPosition
              = new Vector2(-trofeus_atuais.rectTransform.anchoredPosition.x + 400, content.GetComponent<RectTransform>().anchoredPosition.y);

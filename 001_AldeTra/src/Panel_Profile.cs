@@ -3,7 +3,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using JALRINIX = AldeTra.Core;
+using AldeTra;
 
 /// <summary>
 /// Fills the profile view for any player, the local one or another, and rebuilds the icon picker on
@@ -64,7 +64,7 @@ public class Panel_Profile : MonoBehaviour
 
         // Only animals with a level above zero count as unlocked; the total comes from the local
         // player's stats list, not from the viewed profile.
-        txt_animals.text = "ANIMALS (" + profile.animals.FindAll(a => a.level > 0).Count + "/" + JALRINIX.main.player.animalStats.Count + ")";
+        txt_animals.text = "ANIMALS (" + profile.animals.FindAll(a => a.level > 0).Count + "/" + Core.main.player.animalStats.Count + ")";
         txt_wins.text = "WINS\n<color=#FFEF90>" + profile.wins;
         txt_kills.text = "KILLS\n<color=#FFEF90>" + profile.kills;
         txt_favorite_animal.text = "FAVORITE ANIMAL\n<color=#FFEF90>" + Manager.manager.GetMostPlayedAnimal(profile.animals).ToUpper();
@@ -95,7 +95,7 @@ public class Panel_Profile : MonoBehaviour
         }
 
         // Only the local player may change the icon.
-        if (profile.id != JALRINIX.main.player.id)
+        if (profile.id != Core.main.player.id)
         {
             btn_changeIcon.SetActive(false);
         }
@@ -131,9 +131,9 @@ public class Panel_Profile : MonoBehaviour
 
     public void AtualizarIcon()
     {
-        img_icon.sprite = UIManager.manager.profileIconList.list[JALRINIX.main.player.id_logo].icon;
+        img_icon.sprite = UIManager.manager.profileIconList.list[Core.main.player.id_logo].icon;
         // The account panel shows the same icon, so both images are updated together.
-        UIManager.manager.panelConta.img_icon.sprite = UIManager.manager.profileIconList.list[JALRINIX.main.player.id_logo].icon;
+        UIManager.manager.panelConta.img_icon.sprite = UIManager.manager.profileIconList.list[Core.main.player.id_logo].icon;
     }
 
     public void FecharIcon()
