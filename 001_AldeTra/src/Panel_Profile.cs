@@ -89,8 +89,8 @@ public class Panel_Profile : MonoBehaviour
         {
             if (profile.animals[i].level > 0)
             {
-                GameObject obj = Instantiate(prefab_animal, content_animals.transform, false);
-                obj.GetComponent<Btn_Animal>().SetAnimal(profile.animals[i], i, false, false, false);
+                GameObject btnAnimal = Instantiate(prefab_animal, content_animals.transform, false);
+                btnAnimal.GetComponent<Btn_Animal>().SetAnimal(profile.animals[i], i, false, false, false);
             }
         }
 
@@ -124,8 +124,8 @@ public class Panel_Profile : MonoBehaviour
         // button gets the icon id rather than the position.
         for (int i = 0; i < UIManager.manager.profileIconList.list.Count; i++)
         {
-            var o = Instantiate(prefab_icon, content_icons.transform, false);
-            o.GetComponent<Btn_PlayerIcon>().SetIcon(icons[i].id);
+            var btnIcon = Instantiate(prefab_icon, content_icons.transform, false);
+            btnIcon.GetComponent<Btn_PlayerIcon>().SetIcon(icons[i].id);
         }
     }
 
