@@ -95,8 +95,8 @@ public class PanelGameResults : MonoBehaviour
         txt_animal.text = Core.main.player.animalStats[id_animal].name.ToUpper();
         txt_nivel.text = Core.main.player.nivel + string.Empty;
         txt_rank_trofeus.text = Core.main.player.rank + string.Empty;
-        GameObject obj = Instantiate(Core.main.moss.GetSkinModel(Core.main.player.animals[id_animal].selec_skin, id_animal), content_animal.transform, false);
-        obj.GetComponent<MudarOutline>().OutlineFino();
+        GameObject model = Instantiate(Core.main.moss.GetSkinModel(Core.main.player.animals[id_animal].selec_skin, id_animal), content_animal.transform, false);
+        model.GetComponent<MudarOutline>().OutlineFino();
         img_rank.sprite = Manager.manager.GetIconRank(Core.main.player.rank);
 
         // Old values are displayed and animated first; the player totals are only raised
