@@ -35,56 +35,56 @@ public class PlayerResults : MonoBehaviour
 
     }
 
-    public void SetResults(PlayerResultVO p, GameObject model)
+    public void SetResults(PlayerResultVO result, GameObject model)
     {
         // Names are wrapped in a colour tag so the local player's row shows green and everyone
         // else white.
         string colorStart = "<color=#ffffff>";
 
         // Compared by name, so two players with the same name would both show green.
-        if (p.name == Core.main.player.name)
+        if (result.name == Core.main.player.name)
         {
             colorStart = "<color=#00ff00>";
         }
 
-        id = p.id;
+        id = result.id;
         // lugar is zero-based, so place 0 is shown as "1".
-        txt_rankName.text = (p.lugar + 1) + "\n" + colorStart + p.name;
-        txt_kills.text = p.kills + "";
-        txt_deaths.text = p.deaths + "";
-        txt_rank.text = p.rank + "";        
-        txt_levelAnimal.text = p.levelAnimal + "";
-        txt_level.text = (p.level)+"";
+        txt_rankName.text = (result.lugar + 1) + "\n" + colorStart + result.name;
+        txt_kills.text = result.kills + "";
+        txt_deaths.text = result.deaths + "";
+        txt_rank.text = result.rank + "";        
+        txt_levelAnimal.text = result.levelAnimal + "";
+        txt_level.text = (result.level)+"";
 
         // The rarity enum value is used as an index into lvl_rarity, so that array needs one
         // sprite per rarity value.
-        int c = (int)Core.main.player.animalStats[p.character].GetRarity();
+        int rarity = (int)Core.main.player.animalStats[result.character].GetRarity();
 
-        img_levelAnimal.sprite = UIManager.manager.playerSettings.lvl_rarity[c];
-        img_rank.sprite = Manager.manager.GetIconRank(p.rank);
+        img_levelAnimal.sprite = UIManager.manager.playerSettings.lvl_rarity[rarity];
+        img_rank.sprite = Manager.manager.GetIconRank(result.rank);
 
         // Places 0, 1 and 2 get gold, silver and bronze crowns with their own glow; these branches
         // never switch other glows off.
-        if (p.lugar == 0)
+        if (result.lugar == 0)
         {
             img_crown.color = new Color32(255, 206, 0, 255);
             glow1.SetActive(true);
         }
 
-        if (p.lugar == 1)
+        if (result.lugar == 1)
         {
             img_crown.color = new Color32(190, 190, 190, 255);
             glow2.SetActive(true);
         }
 
-        if (p.lugar == 2)
+        if (result.lugar == 2)
         {
             img_crown.color = new Color32(168, 108, 42, 255);
             glow3.SetActive(true);
         }
 
         // Any place below third gets a grey crown and all glows hidden.
-        if (p.lugar > 2)
+        if (result.lugar > 2)
         {
             img_crown.color = new Color32(100, 100, 100, 255);
             glow1.SetActive(false);
@@ -94,14 +94,14 @@ public class PlayerResults : MonoBehaviour
 
         // The model is parented without keeping its world position, so it sits at the content
         // slot's local origin.
-        GameObject m = Instantiate(model, contentModel.transform, false);
-        DisableParts parts = m.GetComponent<DisableParts>();
-        MudarOutline o = m.GetComponent<MudarOutline>();
-        anim = m.GetComponent<Animator>();
+        GameObject instance = Instantiate(model, contentModel.transform, false);
+        DisableParts parts = instance.GetComponent<DisableParts>();
+        MudarOutline outline = instance.GetComponent<MudarOutline>();
+        anim = instance.GetComponent<Animator>();
 
         // Only the winner (place 0 or below) dances; everyone else plays the losing animation from
         // its first frame.
-        if (p.lugar <= 0)
+        if (result.lugar <= 0)
         {
             anim.Play("Dance", 0, 0);
         }
@@ -113,6 +113,6 @@ public class PlayerResults : MonoBehaviour
 
         // Assumes the model prefab has DisableParts, MudarOutline and Animator components.
         parts.EnableParts(false);
-        o.OutlineFino();
+        outline.OutlineFino();
     }
 }
