@@ -17,9 +17,9 @@ public class Panel_Leaderboards : MonoBehaviour
 
     public string tipo = "trofeus";
 
-    public void SetLeaderboards(LeaderBoard l)
+    public void SetLeaderboards(LeaderBoard board)
     {
-        tipo = l.tipo;
+        tipo = board.tipo;
         UpdateBtns();
 
         foreach (Transform child in content.transform)
@@ -27,22 +27,22 @@ public class Panel_Leaderboards : MonoBehaviour
 
         // Ranks use the list position, so the server order decides rank numbers. Entries with 0
         // trophies are not listed, even on the level board.
-        for (int i = 0; i < l.leaderboard.Count; i++)
+        for (int i = 0; i < board.leaderboard.Count; i++)
         {
-            if (l.leaderboard[i].trofeus > 0)
+            if (board.leaderboard[i].trofeus > 0)
             {
                 GameObject rankObj = Instantiate(prefab_rank, content.transform, false);
-                rankObj.GetComponent<JogadorRank>().SetPanel(i + 1, l.leaderboard[i], tipo, cor_btn[2]);
-                if (l.leaderboard[i].id == Core.main.player.id)
+                rankObj.GetComponent<JogadorRank>().SetPanel(i + 1, board.leaderboard[i], tipo, cor_btn[2]);
+                if (board.leaderboard[i].id == Core.main.player.id)
                 {
                     rankObj.GetComponent<JogadorRank>().img_fundo.color = cor_btn[0];
-                    self_player.SetPanel(i + 1, l.leaderboard[i], tipo, cor_btn[0]);
+                    self_player.SetPanel(i + 1, board.leaderboard[i], tipo, cor_btn[0]);
                 }
             }
-            else if (l.leaderboard[i].id == Core.main.player.id)
+            else if (board.leaderboard[i].id == Core.main.player.id)
             {
                 // -1 marks a player who is not listed.
-                self_player.SetPanel(-1, l.leaderboard[i], tipo, cor_btn[0]);
+                self_player.SetPanel(-1, board.leaderboard[i], tipo, cor_btn[0]);
             }
         }
     }
