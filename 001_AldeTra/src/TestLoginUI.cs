@@ -48,9 +48,9 @@ public class TestLoginUI : MonoBehaviour {
 
     public void LoginAcc()
     {
-        string str = PlayerPrefs.GetString("name", string.Empty);
-        Debug.Log("Trying login user : " + str);
-        profileHelper.ConnectNormal(str + "@" +str, "a", false);
+        string savedName = PlayerPrefs.GetString("name", string.Empty);
+        Debug.Log("Trying login user : " + savedName);
+        profileHelper.ConnectNormal(savedName + "@" +savedName, "a", false);
     }
 
     public void Register()
@@ -100,12 +100,12 @@ public class TestLoginUI : MonoBehaviour {
         }
     }
 
-    public void ShowError(string str)
+    public void ShowError(string message)
     {
         Debug.Log("showed error1");
         active = true;
         Debug.Log("showed error2");
-        this.txt_error.text = str;
+        this.txt_error.text = message;
         Debug.Log("showed error3");
         this.Invoke("DisableError", 3.0f);
         Debug.Log("showed error");
