@@ -81,17 +81,17 @@ public class TestLoginUI : MonoBehaviour {
 
         switch (response.code)
         {
-            case 1:
+            case MossErrors.ERR_LOGIN_EMAIL_INVALID:
                 ShowError("Name must have between 2 and 14 characters");
                 break;
-            case 49:
+            case MossErrors.ERR_LOGIN_NAME_REQUIRED:
                 ShowError("Name Required");
                 break;
-            case 2:
+            case MossErrors.ERR_LOGIN_EMAIL_IN_USE:
                 Debug.Log("user already");
                 ShowError("User already exists");
                 break;
-            case 3:
+            case MossErrors.FACEBOOK_NOT_SYNC:
                 ShowError("Facebook doesn't have any account synced");
                 break;
             default:
