@@ -39,7 +39,7 @@ public class BtnBauChaves : MonoBehaviour {
         {
             btn.sprite = btns[1];
             txt_qtd.transform.parent.gameObject.SetActive(true);
-            txt_qtd.text = ((int)(currency / custo)).ToString();
+            txt_qtd.text = (currency / custo).ToString();
         }
         else
         {
