@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using JALRINIX = AldeTra.Core;
+using AldeTra;
 
 /// <summary>
 /// Animal card, used both as a selector and as a display-only entry.
@@ -64,7 +64,7 @@ public class Btn_Animal : MonoBehaviour
         this.training = training;
 
         // The rarity enum value is used as an index into the rarity sprite and color arrays.
-        raridade = JALRINIX.main.player.animalStats[id].GetRarity();
+        raridade = Core.main.player.animalStats[id].GetRarity();
 
         img_fundo.color = Color.white;
 
@@ -86,7 +86,7 @@ public class Btn_Animal : MonoBehaviour
         {
             img_lvl.gameObject.SetActive(true);
             txt_nome.color = UIManager.manager.playerSettings.cor_txt_rarity[(int)raridade];
-            txt_nome.text = JALRINIX.main.player.animalStats[id].name.ToUpper();
+            txt_nome.text = Core.main.player.animalStats[id].name.ToUpper();
             img_fundo.color = Color.white;
             img_icon.color = Color.white;
             img_locked.gameObject.SetActive(false);
