@@ -77,10 +77,10 @@ public class OpponentController : CharacterBase
         // StepScale of 100 gives 2.5.
         respProjectileID = int.Parse(response[1]);
 
-        respShootPosition = new Vector3(int.Parse(response[3]) / (float)gameHelper.StepScale, 1, int.Parse(response[4]) / (float)gameHelper.StepScale);
+        respShootPosition = new Vector3(int.Parse(response[3]) / gameHelper.StepScale, 1, int.Parse(response[4]) / gameHelper.StepScale);
         respShootRotation = Quaternion.Euler(0f, int.Parse(response[5]) * 1f, 0f);
 
-        respEndShootPosition = new Vector3(int.Parse(response[6]) / (float)gameHelper.StepScale, 1, int.Parse(response[7]) / (float)gameHelper.StepScale);
+        respEndShootPosition = new Vector3(int.Parse(response[6]) / gameHelper.StepScale, 1, int.Parse(response[7]) / gameHelper.StepScale);
 
         Shoot(false);
     }
@@ -92,10 +92,10 @@ public class OpponentController : CharacterBase
 
         respProjectileID = int.Parse(response[1]);
 
-        respShootPosition = new Vector3(int.Parse(response[3]) / (float)gameHelper.StepScale, 1, int.Parse(response[4]) / (float)gameHelper.StepScale);
+        respShootPosition = new Vector3(int.Parse(response[3]) / gameHelper.StepScale, 1, int.Parse(response[4]) / gameHelper.StepScale);
         respShootRotation = Quaternion.Euler(0f, int.Parse(response[5])*1f, 0f);
 
-        respEndShootPosition = new Vector3(int.Parse(response[6]) / (float)gameHelper.StepScale, 1, int.Parse(response[7]) / (float)gameHelper.StepScale);
+        respEndShootPosition = new Vector3(int.Parse(response[6]) / gameHelper.StepScale, 1, int.Parse(response[7]) / gameHelper.StepScale);
 
         Shoot(true);
 
@@ -285,7 +285,7 @@ public class OpponentController : CharacterBase
 
         // obj[0] is the player id, [1] and [3] are the scaled x and z, and [5] is the yaw. Height
         // is always set to 0.
-        Move(new Vector3(int.Parse(obj[1]) / (float)gameHelper.StepScale, 0f, int.Parse(obj[3]) / (float)gameHelper.StepScale), new Vector3(0f, int.Parse(obj[5]) * 1f, 0f), 0);
+        Move(new Vector3(int.Parse(obj[1]) / gameHelper.StepScale, 0f, int.Parse(obj[3]) / gameHelper.StepScale), new Vector3(0f, int.Parse(obj[5]) * 1f, 0f), 0);
     }
 
     public void Move(Vector3 pos, Vector3 rot, int who)
