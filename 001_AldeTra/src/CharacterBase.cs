@@ -397,12 +397,12 @@ public class CharacterBase : MonoBehaviour
         
     }
 
-    public virtual void OnBulletHit_Handler(long arg1, string[] arg2)
+    public virtual void OnBulletHit_Handler(long shooterID, string[] response)
     {
         
     }
 
-    public virtual void OnDie_Handler(long playerID, string[] arg2)
+    public virtual void OnDie_Handler(long playerID, string[] response)
     {
     }
 

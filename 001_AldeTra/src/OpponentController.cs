@@ -107,17 +107,17 @@ public class OpponentController : CharacterBase
         }
     }
 
-    public override void OnBulletHit_Handler(long arg1, string[] arg2)
+    public override void OnBulletHit_Handler(long shooterID, string[] response)
     {   
-        bulletHitRespPlayerID = arg1;
-        bulletHitHitRespPlayerID = int.Parse(arg2[2]);
-        bulletProjectileTypeID = int.Parse(arg2[0]);
+        bulletHitRespPlayerID = shooterID;
+        bulletHitHitRespPlayerID = int.Parse(response[2]);
+        bulletProjectileTypeID = int.Parse(response[0]);
 
         // Damage is applied only when this opponent is the one hit and it was not its own bullet.
         // Fields [7], [8] and [9] are the new health, the damage and the special value.
         if (playerID != bulletHitRespPlayerID && playerID == bulletHitHitRespPlayerID)
         {
-            TakeDamage(int.Parse(arg2[7]), int.Parse(arg2[8]), int.Parse(arg2[9]));
+            TakeDamage(int.Parse(response[7]), int.Parse(response[8]), int.Parse(response[9]));
         }
     }
 
@@ -278,14 +278,14 @@ public class OpponentController : CharacterBase
         player_mesh.SetActive(false);
     }
 
-    public void OnMovement_Handler(string[] obj)
+    public void OnMovement_Handler(string[] response)
     {
-        if (playerID != int.Parse(obj[0]))
+        if (playerID != int.Parse(response[0]))
             return;
 
-        // obj[0] is the player id, [1] and [3] are the scaled x and z, and [5] is the yaw. Height
+        // response[0] is the player id, [1] and [3] are the scaled x and z, and [5] is the yaw. Height
         // is always set to 0.
-        Move(new Vector3(int.Parse(obj[1]) / gameHelper.StepScale, 0f, int.Parse(obj[3]) / gameHelper.StepScale), new Vector3(0f, int.Parse(obj[5]) * 1f, 0f), 0);
+        Move(new Vector3(int.Parse(response[1]) / gameHelper.StepScale, 0f, int.Parse(response[3]) / gameHelper.StepScale), new Vector3(0f, int.Parse(response[5]) * 1f, 0f), 0);
     }
 
     public void Move(Vector3 pos, Vector3 rot, int who)

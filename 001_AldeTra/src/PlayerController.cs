@@ -76,24 +76,24 @@ public class PlayerController : CharacterBase {
         base.EndGame();
     }
 
-    public override void OnBulletHit_Handler(long arg1, string[] arg2)
+    public override void OnBulletHit_Handler(long shooterID, string[] response)
     {
-        bulletHitRespPlayerID = arg1;
+        bulletHitRespPlayerID = shooterID;
         // The response array is positional: index 0 is the projectile type, 2 the hit player's id,
         // and 7 to 9 the values passed on to TakeDamage.
-        bulletProjectileTypeID = int.Parse(arg2[0]);
-        bulletHitHitRespPlayerID = int.Parse(arg2[2]);
+        bulletProjectileTypeID = int.Parse(response[0]);
+        bulletHitHitRespPlayerID = int.Parse(response[2]);
 
         // Damage is applied only when the local player is the one hit and was not the shooter, so
         // self-hits and hits on other players never reach TakeDamage here.
         if (AldeTra.Core.main.player.id == bulletHitHitRespPlayerID && AldeTra.Core.main.player.id != bulletHitRespPlayerID)
         {
-            TakeDamage(int.Parse(arg2[7]), int.Parse(arg2[8]), int.Parse(arg2[9]));
+            TakeDamage(int.Parse(response[7]), int.Parse(response[8]), int.Parse(response[9]));
         }
     }
 
     //Sent from the Host to the player when he dies
-    public override void OnDie_Handler(long playerID, string[] arg2)
+    public override void OnDie_Handler(long playerID, string[] response)
     {
         if (AldeTra.Core.main.player.id == playerID)
         {
