@@ -109,14 +109,14 @@ public class Projectil : Ataque
             pos = new Vector3(transform.position.x, 0, transform.position.z);
         }
 
-        GameObject exp = Instantiate(explosion_prefab, pos, Quaternion.identity) as GameObject;
+        GameObject explosion = Instantiate(explosion_prefab, pos, Quaternion.identity);
         // The explosion is always placed on the ground plane, y = 0.
-        exp.transform.position = new Vector3(exp.transform.position.x, 0, exp.transform.position.z);
-        var c = exp.GetComponent<ColliderDano>();
-        c.player = player;
-        c.playerID = playerID;
-        c.special = special;
-        c.online = online;
+        explosion.transform.position = new Vector3(explosion.transform.position.x, 0, explosion.transform.position.z);
+        var colliderDano = explosion.GetComponent<ColliderDano>();
+        colliderDano.player = player;
+        colliderDano.playerID = playerID;
+        colliderDano.special = special;
+        colliderDano.online = online;
 
         // Online, only the shooter's own client creates damaging explosions; other clients get
         // visual-only copies.
@@ -124,20 +124,20 @@ public class Projectil : Ataque
         {
             if (playerID == AldeTra.Core.main.player.id)
             {
-                c.liveAmmunition = true;
+                colliderDano.liveAmmunition = true;
             }
             else
             {
-                c.liveAmmunition = false;
+                colliderDano.liveAmmunition = false;
             }
         }
 
         else
         {
-            c.liveAmmunition = true;
+            colliderDano.liveAmmunition = true;
         }
 
-        c.bulletID = bulletID;
+        colliderDano.bulletID = bulletID;
         Destroy(gameObject);
     }
 
