@@ -89,22 +89,22 @@ public class GameController : MonoBehaviour
     public void CriarTreino()
     {
         GenericPlayer jogador = Core.main.player;
-        int a = PlayerPrefs.GetInt("training");
-        AnimalProgress p = jogador.animals[a];
-        AnimalStats st = jogador.animalStats[a];
-        Manager m = Manager.manager;
-        Entrar(playerController, new BAGameStartUser(jogador.id, jogador.name, 0, a, p.selec_skin,
-            m.GetStatAnimal(p.level, st.vida, p.upgrade_vida), m.GetStatAnimal(p.level, st.damage, p.upgrade_attack), st.charge, st.charge_rate,
-            m.GetStatAnimal(p.level, st.special, p.upgrade_special), st.special_charge_rate, st.range, st.range_special, st.movement, st.damage_count), false);
+        int animal = PlayerPrefs.GetInt("training");
+        AnimalProgress progress = jogador.animals[animal];
+        AnimalStats stats = jogador.animalStats[animal];
+        Manager manager = Manager.manager;
+        Entrar(playerController, new BAGameStartUser(jogador.id, jogador.name, 0, animal, progress.selec_skin,
+            manager.GetStatAnimal(progress.level, stats.vida, progress.upgrade_vida), manager.GetStatAnimal(progress.level, stats.damage, progress.upgrade_attack), stats.charge, stats.charge_rate,
+            manager.GetStatAnimal(progress.level, stats.special, progress.upgrade_special), stats.special_charge_rate, stats.range, stats.range_special, stats.movement, stats.damage_count), false);
 
         for (int i = 0; i < n_bots; i++)
         {
-            int c = i % jogador.animalStats.Count;
-            AnimalStats b = jogador.animalStats[c];
+            int botAnimal = i % jogador.animalStats.Count;
+            AnimalStats botStats = jogador.animalStats[botAnimal];
             OpponentController bot = Instantiate(prefab_oponente, Vector3.zero, Quaternion.identity).GetComponent<OpponentController>();
             bot.target = playerController.gameObject;
-            Entrar(bot, new BAGameStartUser(jogador.id + 1 + i, b.name, (i + 1) * mapa.spawnPoints.Length / (n_bots + 1), c, 0,
-                b.vida, b.damage, b.charge, b.charge_rate, b.special, b.special_charge_rate, b.range, b.range_special, b.movement, b.damage_count), true);
+            Entrar(bot, new BAGameStartUser(jogador.id + 1 + i, botStats.name, (i + 1) * mapa.spawnPoints.Length / (n_bots + 1), botAnimal, 0,
+                botStats.vida, botStats.damage, botStats.charge, botStats.charge_rate, botStats.special, botStats.special_charge_rate, botStats.range, botStats.range_special, botStats.movement, botStats.damage_count), true);
             enemies[bot.user.id] = bot.transform;
         }
         UpdateKills();
