@@ -311,8 +311,8 @@ public class CharacterBase : MonoBehaviour
 
     public void FloatingDamage(int valor, int special)
     {
-        GameObject o = Instantiate(GameController.gameController.floatingDamage, playerUI.transform.position, GameController.gameController.floatingDamage.transform.rotation);
-        TextMeshProUGUI txt = o.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+        GameObject floating = Instantiate(GameController.gameController.floatingDamage, playerUI.transform.position, GameController.gameController.floatingDamage.transform.rotation);
+        TextMeshProUGUI txt = floating.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
         if(valor < 0)
         {
             txt.color = Color.green;
@@ -321,8 +321,8 @@ public class CharacterBase : MonoBehaviour
         if (special == 1)
         {
             txt.color = Color.yellow;
-            o.transform.localScale *= 1.3f;
-            o.GetComponent<Animator>().speed = 0.75f;
+            floating.transform.localScale *= 1.3f;
+            floating.GetComponent<Animator>().speed = 0.75f;
         }
         txt.text = valor.ToString();
     }
