@@ -120,7 +120,7 @@ public class PlayerController : CharacterBase {
             if (online) gameHelper.SendPlayerPosition(transform.position, transform.rotation);
             Camera.main.gameObject.GetComponent<CameraFollow>().StartLerp();
 
-            GameObject spawn_part = Instantiate(prefab_poeira_spawn, transform.position, Quaternion.identity);
+            Instantiate(prefab_poeira_spawn, transform.position, Quaternion.identity);
         }
     }
 
