@@ -23,8 +23,8 @@ public class BarraEnergia : MonoBehaviour
     {
         for (int i = 0; i < charges - 1; i++)
         {
-            GameObject obj = Instantiate(prefab_barra, transform, false);
-            obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(100f / charges * (i + 1), 0);
+            GameObject divider = Instantiate(prefab_barra, transform, false);
+            divider.GetComponent<RectTransform>().anchoredPosition = new Vector2(100f / charges * (i + 1), 0);
         }
     }
 }
