@@ -1,5 +1,5 @@
 using UnityEngine;
-using JALRINIX = AldeTra.Core;
+using AldeTra;
 
 /// <summary>
 /// Projectile or hitbox of an attack; subclasses override Destruir and the FX hooks.
@@ -140,11 +140,11 @@ public class Ataque : MonoBehaviour
         {
             // In online mode the local player must exist; offline it may be null, and the id then
             // falls back to 0.
-            myUser = JALRINIX.main.player.id;
+            myUser = Core.main.player.id;
         }
-        else if (JALRINIX.main.player != null)
+        else if (Core.main.player != null)
         {
-            myUser = JALRINIX.main.player.id;
+            myUser = Core.main.player.id;
         }
         else
         {
@@ -183,7 +183,7 @@ public class Ataque : MonoBehaviour
                         // applied here from the owner's stats.
                         if (online)
                         {
-                            JALRINIX.main.helper.game.BulletHitPlayer(bulletID, playerID, playerHitID, transform.position.x, transform.position.z, special);
+                            Core.main.helper.game.BulletHitPlayer(bulletID, playerID, playerHitID, transform.position.x, transform.position.z, special);
                         }
                         else
                         {
@@ -239,7 +239,7 @@ public class Ataque : MonoBehaviour
                             {
                                 p.lastHitBy = playerID;
                                 // The victim reports its own hit using its own id as the target.
-                                JALRINIX.main.helper.game.BulletHitPlayer(bulletID, playerID, JALRINIX.main.player.id, transform.position.x, transform.position.z, special);
+                                Core.main.helper.game.BulletHitPlayer(bulletID, playerID, Core.main.player.id, transform.position.x, transform.position.z, special);
                             }
                             else
                             {
