@@ -113,7 +113,7 @@ public class PanelGameResults : MonoBehaviour
             txt_xp_extra.text = "0";
         }
 
-        txt_trofeus.text = Core.main.player.trofeus + "/" + Manager.manager.GetTrofeusMax(Core.main.player.rank); ;
+        txt_trofeus.text = Core.main.player.trofeus + "/" + Manager.manager.GetTrofeusMax(Core.main.player.rank);
 
         if (gameResults.trofeus != 0)
         {

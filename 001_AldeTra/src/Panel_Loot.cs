@@ -234,7 +234,7 @@ public class Panel_Loot : MonoBehaviour
 
             // For Tokens, id indexes both animalStats and animals, so both need an entry for that
             // id.
-            txt_name.text = Core.main.player.animalStats[bau.items[id_loot].id].name.ToUpper(); ;
+            txt_name.text = Core.main.player.animalStats[bau.items[id_loot].id].name.ToUpper();
 
             img_lvl_animal.sprite = UIManager.manager.playerSettings.lvl_rarity[(int)Core.main.player.animalStats[bau.items[id_loot].id].GetRarity()];
 
