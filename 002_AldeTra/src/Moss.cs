@@ -651,11 +651,11 @@ namespace AldeTra
                             break;
 
                         case MossCommand.GET_USER:
-                            var itemCore = new MossUser();
-                            itemCore.Parse(info);
+                            var requestedUser = new MossUser();
+                            requestedUser.Parse(info);
 
-                            userEvent.SafeInvoke(itemCore);
-                            ReqCallback(request, new object[] { itemCore });
+                            userEvent.SafeInvoke(requestedUser);
+                            ReqCallback(request, new object[] { requestedUser });
                             break;
 
                         case MossCommand.GET_USERS:
