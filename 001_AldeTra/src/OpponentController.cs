@@ -283,8 +283,8 @@ public class OpponentController : CharacterBase
         if (playerID != int.Parse(response[0]))
             return;
 
-        // response[0] is the player id, [1] and [3] are the scaled x and z, and [5] is the yaw. Height
-        // is always set to 0.
+        // response[0] is the player id, [1] and [3] are the scaled x and z, and [5] is the yaw.
+        // Height is always set to 0.
         Move(new Vector3(int.Parse(response[1]) / gameHelper.StepScale, 0f, int.Parse(response[3]) / gameHelper.StepScale), new Vector3(0f, int.Parse(response[5]) * 1f, 0f), 0);
     }
 
